@@ -1,0 +1,26 @@
+using valdaRia.Delivery.Domain.Events;
+using valdaRia.Delivery.Domain.Validations.Delivery;
+using valdaRia.Domain.Core.Commands;
+using System.Collections.Generic;
+using valdaRia.Core.Domain.Models.Enums;
+
+namespace valdaRia.Delivery.Domain.Commands.Delivery
+{
+    /// <summary>
+    /// Properties are set after construction; IsValid does not fill ValidationResult, so no rule
+    /// details are stored.
+    /// </summary>
+    public class ProcessDeliveryResendRequestCommand : Command
+    {
+        public int ResendRequestId { get; set; }
+        public List<ResendRequestDocument> Documents { get; set; }
+        public DeliveryMethod DeliveryMethod { get; set; }
+        public string DeliveryInfo { get; set; }
+
+        public override bool IsValid()
+        {
+            var validator = new ProcessDeliveryResendRequestValidator();
+            return validator.Validate(this).IsValid;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System.Runtime.Serialization;
+using valdaRia.Core.Domain.Commands;
+using valdaRia.Delivery.Domain.Validations.Delivery;
+using FluentValidation;
+
+namespace valdaRia.Delivery.Domain.Commands.Delivery;
+
+/// <summary>
+/// Command that processes resend requests, with the last sync time passed as a string.
+/// </summary>
+[DataContract]
+public class ProcessDeliveryResendRequestCommand(string lastSyncTime) : Command<string>
+{
+    [DataMember]
+    public string LastSyncTime { get; set; } = lastSyncTime;
+    
+    /// <summary>
+    /// The validator holds no rules, so this always returns true whatever LastSyncTime holds.
+    /// </summary>
+    public override bool Validate()
+    {
+        ValidationResult = new ProcessDeliveryResendRequestValidator().Validate(this);
+        return ValidationResult.IsValid;
+    }
+}

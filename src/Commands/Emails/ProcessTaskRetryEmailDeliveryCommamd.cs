@@ -1,0 +1,18 @@
+using valdaRia.Domain.Core.Commands;
+
+namespace valdaRia.Delivery.Domain.Commands.Emails
+{
+    public class ProcessTaskRetryEmailDeliveryCommamd : Command
+    {
+        public ProcessTaskRetryEmailDeliveryCommamd()
+        {
+        }
+
+        public override bool IsValid()
+        {
+            // Always reports invalid, so any handler that checks IsValid first will reject this
+            // command.
+            return false;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using valdaRia.Delivery.Domain.Commands.ExternalSftp;
+using FluentValidation;
+
+namespace valdaRia.Delivery.Domain.Validations.Prints
+{
+    /// <summary>
+    /// Rejects an SFTP upload that lacks an ETaxNo, a Source or a Target.
+    /// </summary>
+    public class UploadExternalSftpValidation : AbstractValidator<UploadExternalSftpCommand>
+    {
+        public UploadExternalSftpValidation()
+        {
+            RuleFor(x => x.ETaxNo).NotEmpty();
+            RuleFor(x => x.Source).NotEmpty();
+            RuleFor(x => x.Target).NotEmpty();
+            // FluentValidation's NotEmpty treats false as empty, so this rule passes only when
+            // IsOverride is true.
+            RuleFor(x => x.IsOverride).NotEmpty();
+        }
+    }
+}
