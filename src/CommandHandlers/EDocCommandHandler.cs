@@ -9,7 +9,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using AutoMapper;
 using valdaRia.Delivery.Domain.Commands.EDocs;
-using valdaRia.Delivery.Domain.Events.EDocs;
 using valdaRia.Delivery.Domain.Interfaces;
 using valdaRia.Delivery.Domain.Models;
 using valdaRia.Delivery.Domain.Models.TOne;
@@ -106,12 +105,12 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                             CreatedBy = "valdaRiaSystem",
                             CreatedByUsername = "realtime.sender@mailer.example",
                             DateCreated = ZonedDateTime.ZonedDateTimeHelper.Now,
-                            StatusId = request.Type.HasFlag(Constants.DeliveryType.Email) ? 131 : 300,
+                            StatusId = request.Type.HasFlag(Models.Constants.DeliveryType.Email) ? 131 : 300,
                             TemplateId = 0,
                             IsCompleted = false,
                             IseTax = true,
                             TaskName = "valdaRia realtime delivery",
-                            TaskTypeId = request.Type.HasFlag(Constants.DeliveryType.Email) ? 7104 : 7105,
+                            TaskTypeId = request.Type.HasFlag(Models.Constants.DeliveryType.Email) ? 7104 : 7105,
                             TotalEmailQty = 0,
                             TotalQty = 0
                         };
@@ -224,7 +223,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
 
                             // Email takes priority when the Type flags contain both Email and Sms.
                             // If neither flag is set, no status is assigned here.
-                            if (request.Type.HasFlag(Constants.DeliveryType.Email))
+                            if (request.Type.HasFlag(Models.Constants.DeliveryType.Email))
                             {
                                 eDocTaskDetail.StatusId = 131;
                                 var length = valdaRiaTone.EmailAddress1.Split(",").Length;
@@ -242,7 +241,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                                 }
 
                             }
-                            else if (request.Type.HasFlag(Constants.DeliveryType.Sms))
+                            else if (request.Type.HasFlag(Models.Constants.DeliveryType.Sms))
                             {
                                 eDocTaskDetail.StatusId = 300;
 

@@ -11,25 +11,21 @@ using Microsoft.Extensions.Options;
 using Polly;
 using Polly.Retry;
 using valdaRia.Core.Domain.Events;
-using valdaRia.Core.Domain.Exceptions;
 using valdaRia.Core.Domain.Helpers;
 using valdaRia.Core.Domain.Interfaces;
 using valdaRia.Core.Domain.Models;
 using valdaRia.Core.Domain.Models.Enums;
-using valdaRia.Core.Domain.ViewModels.JobTaskDetailHistory;
 using valdaRia.Delivery.Domain.Commands.EbXmls;
 using valdaRia.Delivery.Domain.IntegrationEvents;
 using valdaRia.Delivery.Domain.Interfaces;
 using valdaRia.Delivery.Domain.Interfaces.Docsign;
 using TKSLibrary;
-using valdaRia.Core.Data.Repository;
 using valdaRia.Domain.Core.Bus;
 using valdaRia.Domain.Core.Commands;
 using valdaRia.Domain.Core.Extensions;
 using valdaRia.Domain.Core.Interfaces;
 using valdaRia.Domain.Core.Models;
 using valdaRia.Domain.Core.Notifications;
-using valdaRia.Domain.Core.ViewModels;
 
 namespace valdaRia.Delivery.Domain.CommandHandlers;
 

@@ -12,7 +12,7 @@ namespace valdaRia.Delivery.Domain.Extensions
         private const string InitVector = "pemgail9uzpgzl88";
         private const int KeySize = 256;
 
-        public static string EncryptString(string plainText, string passPhrase)
+        public static string EncryptString(this string plainText, string passPhrase)
         {
             byte[] initVectorBytes = Encoding.UTF8.GetBytes(InitVector);
             byte[] plainTextBytes = Encoding.UTF8.GetBytes(plainText);

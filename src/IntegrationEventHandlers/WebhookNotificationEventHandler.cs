@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using valdaRia.Core.Domain.Events;
+using valdaRia.Delivery.Domain.IntegrationEvents;
 using valdaRia.Delivery.Domain.Interfaces.Webhooks;
 using EventBus.Abstractions;
 using Exceptionless;
@@ -25,7 +26,7 @@ public class WebhookNotificationEventHandler : IIntegrationEventHandler<WebhookN
     {
         try
         {
-            var settings = await _webhookIntegrationService.GetWebhookSettingsAsync(@event.EtaxNo);
+            var settings = await _webhookIntegrationService.GetWebhookSettingsAsync(@event.CompanyCode);
 
             if (settings == null || !settings.Any())
             {

@@ -1,4 +1,3 @@
-using valdaRia.Core.Domain.Models.ClientPackage;
 using valdaRia.Core.Domain.PagingRequest;
 using valdaRia.Delivery.Domain.Models.Constants;
 using valdaRia.Delivery.Domain.Models.DocSign;

@@ -1,5 +1,4 @@
 using valdaRia.Delivery.Domain.Models.TOne;
-using valdaRia.Domain.Core.ViewModels;
 
 namespace valdaRia.Delivery.Domain.ViewModels;
 /// <summary>

@@ -1,5 +1,4 @@
 using valdaRia.Core.Domain.ViewModels;
-using valdaRia.Delivery.Domain.Dtos;
 
 namespace valdaRia.Delivery.Domain.ViewModels
 {

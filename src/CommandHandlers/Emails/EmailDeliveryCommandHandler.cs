@@ -9,7 +9,6 @@ using valdaRia.Domain.Core.Events;
 using valdaRia.Domain.Core.Interfaces;
 using valdaRia.Domain.Core.Models;
 using valdaRia.Domain.Core.Notifications;
-using valdaRia.Domain.Core.ViewModels;
 using valdaRia.Delivery.Domain.Commands.EDocs;
 using valdaRia.Delivery.Domain.Commands.Emails;
 using valdaRia.Delivery.Domain.Interfaces;

@@ -7,20 +7,17 @@ using valdaRia.Core.Domain.Models.Enums;
 namespace valdaRia.Delivery.Domain.Commands.Delivery
 {
     /// <summary>
-    /// Properties are set after construction; IsValid does not fill ValidationResult, so no rule
-    /// details are stored.
+    /// Properties are set after construction.
     /// </summary>
-    public class ProcessDeliveryResendRequestCommand : Command
+    public partial class ProcessDeliveryResendRequestCommand : Command
     {
+        public ProcessDeliveryResendRequestCommand() : this(null)
+        {
+        }
+
         public int ResendRequestId { get; set; }
         public List<ResendRequestDocument> Documents { get; set; }
         public DeliveryMethod DeliveryMethod { get; set; }
         public string DeliveryInfo { get; set; }
-
-        public override bool IsValid()
-        {
-            var validator = new ProcessDeliveryResendRequestValidator();
-            return validator.Validate(this).IsValid;
-        }
     }
 }

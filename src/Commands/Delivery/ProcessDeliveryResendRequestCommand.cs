@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-using valdaRia.Core.Domain.Commands;
+using valdaRia.Domain.Core.Commands;
 using valdaRia.Delivery.Domain.Validations.Delivery;
 using FluentValidation;
 
@@ -9,7 +9,7 @@ namespace valdaRia.Delivery.Domain.Commands.Delivery;
 /// Command that processes resend requests, with the last sync time passed as a string.
 /// </summary>
 [DataContract]
-public class ProcessDeliveryResendRequestCommand(string lastSyncTime) : Command<string>
+public partial class ProcessDeliveryResendRequestCommand(string lastSyncTime) : Command
 {
     [DataMember]
     public string LastSyncTime { get; set; } = lastSyncTime;
@@ -17,7 +17,7 @@ public class ProcessDeliveryResendRequestCommand(string lastSyncTime) : Command<
     /// <summary>
     /// The validator holds no rules, so this always returns true whatever LastSyncTime holds.
     /// </summary>
-    public override bool Validate()
+    public override bool IsValid()
     {
         ValidationResult = new ProcessDeliveryResendRequestValidator().Validate(this);
         return ValidationResult.IsValid;

@@ -8,22 +8,14 @@ namespace valdaRia.Delivery.Domain.Commands.DocOne
     /// <summary>
     /// Carries the data for one access-log entry; CompanyCode selects the customer's archive key.
     /// </summary>
-    public class DocOneAccessLogDownloadCommand : Command
+    public partial class DocOneAccessLogDownloadCommand : Command
     {
-        public string Method { get; protected set; }
-        public string IpAddress { get; protected set; }
-        /// <summary>
-        /// For a "SingleDownload" method the handler uses the first id as the log reference.
-        /// </summary>
-        public List<int> DocIds { get; protected set; }
         public string CompanyCode { get; protected set; }
         public string Username { get; protected set; }
 
         public DocOneAccessLogDownloadCommand(DocOneAccessLogDownloadIntegrationEvent @event)
+            : this(@event.Method, @event.IpAddress, @event.DocIds)
         {
-            Method = @event.Method;
-            IpAddress = @event.IpAddress;
-            DocIds = @event.DocIds;
             CompanyCode = @event.CompanyCode;
             Username = @event.Username;
         }
@@ -31,18 +23,10 @@ namespace valdaRia.Delivery.Domain.Commands.DocOne
         /// Same fields as the event constructor, for callers without an event.
         /// </summary>
         public DocOneAccessLogDownloadCommand(string method, string ipAddress, List<int> docIds, string companyCode, string username)
+            : this(method, ipAddress, docIds)
         {
-            Method = method;
-            IpAddress = ipAddress;
-            DocIds = docIds;
             CompanyCode = companyCode;
             Username = username;
-        }
-
-        public override bool IsValid()
-        {
-            ValidationResult = new DocOneAccessLogDownloadValidation().Validate(this);
-            return ValidationResult.IsValid;
         }
 
     }

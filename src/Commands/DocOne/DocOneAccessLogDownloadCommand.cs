@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-using valdaRia.Core.Domain.Commands;
+using valdaRia.Domain.Core.Commands;
 using valdaRia.Delivery.Domain.Commands.DocOne;
 using valdaRia.Delivery.Domain.Validations.DocOne;
 using MediatR;
@@ -7,11 +7,11 @@ using MediatR;
 namespace valdaRia.Delivery.Domain.Commands.DocOne;
 
 /// <summary>
-/// Command for logging a portal download of the listed documents. Validate() must be called before
+/// Command for logging a portal download of the listed documents. IsValid() must be called before
 /// dispatch; it stores the result in ValidationResult.
 /// </summary>
 [DataContract]
-public class DocOneAccessLogDownloadCommand(string method, string ipAddress, List<int> docIds) : Command<string>
+public partial class DocOneAccessLogDownloadCommand(string method, string ipAddress, List<int> docIds) : Command
 {
     /// <summary>
     /// Gets or sets the method associated with the access log.
@@ -30,7 +30,7 @@ public class DocOneAccessLogDownloadCommand(string method, string ipAddress, Lis
     /// Rebuilds ValidationResult on each call, so the result always reflects the current property
     /// values.
     /// </summary>
-    public override bool Validate()
+    public override bool IsValid()
     {
         ValidationResult = new DocOneAccessLogDownloadValidation().Validate(this);
         return ValidationResult.IsValid;

@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-using valdaRia.Core.Domain.Commands;
+using valdaRia.Domain.Core.Commands;
 using valdaRia.Delivery.Domain.Commands.DocOne;
 using valdaRia.Delivery.Domain.Validations.DocOne;
 using MediatR;
@@ -11,7 +11,7 @@ namespace valdaRia.Delivery.Domain.Commands.DocOne;
 /// non-empty.
 /// </summary>
 [DataContract]
-public class DocOneAccessLogGetFileInfoListCommand(string method, string ipAddress, List<int> docIds) : Command<string>
+public partial class DocOneAccessLogGetFileInfoListCommand(string method, string ipAddress, List<int> docIds) : Command
 {
     /// <summary>
     /// Gets or sets the method associated with the file retrieval.
@@ -30,7 +30,7 @@ public class DocOneAccessLogGetFileInfoListCommand(string method, string ipAddre
     /// Replaces ValidationResult on each call; an empty DocIds list fails, so an empty request is
     /// never logged.
     /// </summary>
-    public override bool Validate()
+    public override bool IsValid()
     {
         ValidationResult = new DocOneAccessLogGetFileInfoListValidation().Validate(this);
         return ValidationResult.IsValid;

@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-using valdaRia.Core.Domain.Commands;
+using valdaRia.Domain.Core.Commands;
 using valdaRia.Delivery.Domain.Commands.DocOne;
 using valdaRia.Delivery.Domain.Validations.DocOne;
 using MediatR;
@@ -11,7 +11,7 @@ namespace valdaRia.Delivery.Domain.Commands.DocOne;
 /// the download and file list commands.
 /// </summary>
 [DataContract]
-public class DocOneAccessLogGetPdfFileCommand(string method, string ipAddress, List<int> docIds) : Command<string>
+public partial class DocOneAccessLogGetPdfFileCommand(string method, string ipAddress, List<int> docIds) : Command
 {
     /// <summary>
     /// Gets or sets the method associated with the access log.
@@ -29,7 +29,7 @@ public class DocOneAccessLogGetPdfFileCommand(string method, string ipAddress, L
     /// <summary>
     /// A null or empty Method, or an empty DocIds list, makes this return false.
     /// </summary>
-    public override bool Validate()
+    public override bool IsValid()
     {
         ValidationResult = new DocOneAccessLogGetPdfFileValidation().Validate(this);
         return ValidationResult.IsValid;

@@ -4,22 +4,15 @@ using valdaRia.Domain.Core.Commands;
 
 namespace valdaRia.Delivery.Domain.Commands.DocOne
 {
-    public class ProcessTaskDocOneCommand : Command
+    public partial class ProcessTaskDocOneCommand : Command
     {
         /// <summary>
         /// The file is passed whole to the archive insert; the eTaxNo is kept for validation.
         /// </summary>
-        public ProcessTaskDocOneCommand(string eTaxNo, DocOneFile docOneFile)
+        public ProcessTaskDocOneCommand(string eTaxNo, DocOneFile docOneFile) : this(eTaxNo)
         {
-            ETaxNo = eTaxNo;
             DocOneFile = docOneFile;
         }
-        public string ETaxNo { get; protected set; }
         public DocOneFile DocOneFile { get; protected set; }
-        public override bool IsValid()
-        {
-            ValidationResult = new ProcessTaskDocOneValidation().Validate(this);
-            return ValidationResult.IsValid;
-        }
     }
 }

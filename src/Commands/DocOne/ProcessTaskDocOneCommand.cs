@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-using valdaRia.Core.Domain.Commands;
+using valdaRia.Domain.Core.Commands;
 using valdaRia.Delivery.Domain.Commands.DocOne;
 using valdaRia.Delivery.Domain.Validations.DocOne;
 using MediatR;
@@ -10,7 +10,7 @@ namespace valdaRia.Delivery.Domain.Commands.DocOne;
 /// Command that starts the DocOne task for a single eTax number.
 /// </summary>
 [DataContract]
-public class ProcessTaskDocOneCommand(string eTaxNo) : Command<string>
+public partial class ProcessTaskDocOneCommand(string eTaxNo) : Command
 {
     /// <summary>
     /// Gets or sets the eTax number associated with the DocOne task.
@@ -20,7 +20,7 @@ public class ProcessTaskDocOneCommand(string eTaxNo) : Command<string>
     /// <summary>
     /// Fails when ETaxNo is null, empty or whitespace.
     /// </summary>
-    public override bool Validate()
+    public override bool IsValid()
     {
         ValidationResult = new ProcessTaskDocOneValidation().Validate(this);
         return ValidationResult.IsValid;

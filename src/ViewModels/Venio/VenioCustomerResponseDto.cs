@@ -1,5 +1,4 @@
 using System.Text.Json.Serialization;
-using valdaRia.Domain.Core.Utils;
 using Newtonsoft.Json;
 
 namespace valdaRia.Delivery.Domain.ViewModels.Venio

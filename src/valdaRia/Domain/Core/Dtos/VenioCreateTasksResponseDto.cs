@@ -1,4 +1,3 @@
-using valdaRia.Domain.Core.Utils;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Net.Http.Json;

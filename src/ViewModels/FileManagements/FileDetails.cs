@@ -1,0 +1,6 @@
+namespace valdaRia.Delivery.Domain.ViewModels.FileManagements
+{
+    public class FileDetails
+    {
+    }
+}

@@ -1,0 +1,22 @@
+using EventBus.Abstractions;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace valdaRia.Core.Domain.EventHandlers
+{
+    /// <summary>
+    /// Base of the integration event handlers that run commands: each handler gets its own service
+    /// scope, from which it takes the mediator.
+    /// </summary>
+    public abstract class IntegrationEventHandler
+    {
+        protected IntegrationEventHandler(IEventBus eventBus, IServiceScopeFactory serviceScopeFactory)
+        {
+            EventBus = eventBus;
+            ServiceScope = serviceScopeFactory.CreateScope();
+        }
+
+        protected IEventBus EventBus { get; }
+
+        protected IServiceScope ServiceScope { get; }
+    }
+}

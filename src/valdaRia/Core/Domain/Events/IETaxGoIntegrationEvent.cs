@@ -1,0 +1,6 @@
+namespace valdaRia.Core.Domain.Events
+{
+    public interface IETaxGoIntegrationEvent
+    {
+    }
+}

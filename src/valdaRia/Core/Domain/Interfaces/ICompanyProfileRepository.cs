@@ -1,0 +1,9 @@
+using valdaRia.Domain.Core.Models;
+
+namespace valdaRia.Core.Domain.Interfaces
+{
+    public interface ICompanyProfileRepository
+    {
+        Task<List<CompanyProfile>> GetByCompanyCode(string companyCode);
+    }
+}

@@ -1,0 +1,14 @@
+using valdaRia.Domain.Core.Models;
+
+namespace valdaRia.Core.Domain.Interfaces
+{
+    /// <summary>
+    /// Finds the documents waiting for the RD transfer.
+    /// </summary>
+    public interface IDeliveryService
+    {
+        Task<List<JobTaskDetailForRdDelivery>> GetJobTaskDetailForRdDelivery(string companyCode, string productCode, string templateNo, DateTime dateBegin, DateTime dateEnd, int batchSize);
+
+        Task<List<JobTaskDetailForRdDelivery>> GetJobTaskDetailWaitingSendRdCustomAsync(string companyCode, DateTime dateStart, DateTime dateEnd, int batchSize);
+    }
+}

@@ -1,0 +1,9 @@
+namespace valdaRia.Core.Domain.Models.Enums
+{
+    public enum DeliveryStatus
+    {
+        SUCCESS,
+        FAIL,
+        RESEND
+    }
+}

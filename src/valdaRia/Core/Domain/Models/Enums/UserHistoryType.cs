@@ -1,0 +1,7 @@
+namespace valdaRia.Core.Domain.Models.Enums
+{
+    public enum UserHistoryType
+    {
+        System = 1
+    }
+}

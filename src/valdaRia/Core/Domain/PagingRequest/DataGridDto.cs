@@ -1,0 +1,6 @@
+namespace valdaRia.Core.Domain.PagingRequest
+{
+    public class DataGridDto<T>
+    {
+    }
+}

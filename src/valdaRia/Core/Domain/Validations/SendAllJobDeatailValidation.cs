@@ -1,0 +1,17 @@
+using FluentValidation;
+using valdaRia.Domain.Core.Models;
+
+namespace valdaRia.Core.Domain.Validations
+{
+    /// <summary>
+    /// A re-queue request needs the company and a date range that does not run backwards.
+    /// </summary>
+    public class SendAllJobDeatailValidation : AbstractValidator<SendAllJobDetail>
+    {
+        public SendAllJobDeatailValidation()
+        {
+            RuleFor(x => x.CompanyCode).NotEmpty();
+            RuleFor(x => x.DateEnd).GreaterThanOrEqualTo(x => x.DateStart);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace valdaRia.Core.Domain.ViewModels.ValdaRiaTone
+{
+    public class SearchDocFileDto
+    {
+    }
+}

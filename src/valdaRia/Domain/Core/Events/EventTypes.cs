@@ -1,0 +1,10 @@
+namespace valdaRia.Domain.Core.Events
+{
+    public enum EventTypes
+    {
+        Info,
+        Error,
+        ClientError,
+        ERROR
+    }
+}

@@ -1,0 +1,6 @@
+namespace valdaRia.Domain.Core.Interfaces
+{
+    public interface ISystemUser
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace valdaRia.Domain.Core.Interfaces
+{
+    public interface IUnitOfWork
+    {
+        Task<bool> Commit();
+    }
+}

@@ -1,0 +1,10 @@
+namespace valdaRia.Domain.Core.Models
+{
+    public class CpaSetting
+    {
+        public int Id { get; set; }
+        public string SellerTaxNo { get; set; }
+        public string ProfileCode { get; set; }
+        public string GatewayEndpoint { get; set; }
+    }
+}
