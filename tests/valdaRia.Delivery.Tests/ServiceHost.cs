@@ -18,9 +18,20 @@ public sealed class ServiceHost : IAsyncDisposable
     public ServiceProvider Provider { get; }
     public List<string> Logs { get; } = new();
 
-    public ServiceHost(Dictionary<string, string> settings = null)
+    /// <param name="withGateways">Starts stubs/Gateways on a free port (data under Root/gateways)
+    /// and points every address of appsettings.json at it.</param>
+    public ServiceHost(Dictionary<string, string> settings = null, bool withGateways = false)
     {
         Directory.CreateDirectory(Root);
+        var fileSettings = new ConfigurationBuilder()
+            .AddJsonFile(Path.Combine(AppContext.BaseDirectory, "appsettings.json"), optional: true)
+            .Build();
+        if (withGateways)
+        {
+            gateways = Gateways.GatewayApp.Create("http://127.0.0.1:0", Path.Combine(Root, "gateways"));
+            gateways.StartAsync().GetAwaiter().GetResult();
+            GatewayUrl = gateways.Urls.First();
+        }
         var values = new Dictionary<string, string>
         {
             ["ConnectionStrings:ValdaRia"] = $"Data Source={Path.Combine(Root, "valdaria.db")}",
@@ -32,6 +43,10 @@ public sealed class ServiceHost : IAsyncDisposable
             ["EventBus:ExchangeName"] = "valdaria_test_" + Path.GetFileName(Root),
             ["EventBus:QueueName"] = "valdaria_test_" + Path.GetFileName(Root),
         };
+        foreach (var pair in fileSettings.AsEnumerable().Where(p => GatewayUrl != null && p.Value?.StartsWith("http://127.0.0.1:5080") == true))
+        {
+            values[pair.Key] = GatewayUrl + pair.Value["http://127.0.0.1:5080".Length..];
+        }
         foreach (var (key, value) in settings ?? new())
         {
             values[key] = value;
@@ -72,6 +87,13 @@ public sealed class ServiceHost : IAsyncDisposable
         return query(scope.ServiceProvider.GetRequiredService<ValdaRiaDbContext>());
     }
 
+    private readonly Microsoft.AspNetCore.Builder.WebApplication gateways;
+
+    /// <summary>
+    /// The base address of the outside hosts' stand-in (stubs/Gateways), when started.
+    /// </summary>
+    public string GatewayUrl { get; }
+
     public Task PublishAsync(IntegrationEvent @event) => Provider.GetRequiredService<IEventBus>().PublishAsync(@event);
 
     /// <summary>
@@ -97,6 +119,7 @@ public sealed class ServiceHost : IAsyncDisposable
 
     public async ValueTask DisposeAsync()
     {
+        if (gateways != null) await gateways.DisposeAsync();
         await Provider.DisposeAsync();
         try { Directory.Delete(Root, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
     }
