@@ -29,7 +29,7 @@ public static class GatewayApp
     public static WebApplication Create(string url, string dataFolder)
     {
         Directory.CreateDirectory(dataFolder);
-        var builder = WebApplication.CreateSlimBuilder();
+        var builder = WebApplication.CreateBuilder();
         builder.WebHost.UseUrls(url);
         builder.Logging.SetMinimumLevel(LogLevel.Warning);
         var app = builder.Build();
