@@ -77,7 +77,9 @@ public static class Program
     {
         using (var scope = provider.CreateScope())
         {
-            await scope.ServiceProvider.GetRequiredService<ValdaRiaDbContext>().Database.EnsureCreatedAsync(cancellationToken);
+            var database = scope.ServiceProvider.GetRequiredService<ValdaRiaDbContext>().Database;
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(database.GetDbConnection().DataSource)));
+            await database.EnsureCreatedAsync(cancellationToken);
         }
 
         var bus = provider.GetRequiredService<RabbitMQEventBus>();
