@@ -42,6 +42,8 @@ namespace valdaRia.Domain.Core.Models
         public DbSet<DocOneFile> DocOneFiles { get; set; }
         public DbSet<DocOneApisKey> DocOneApisKeys { get; set; }
         public DbSet<DocOneAccessLog> DocOneAccessLogs { get; set; }
+        public DbSet<WebhookSetting> WebhookSettings { get; set; }
+        public DbSet<WebhookSettingEvent> WebhookSettingEvents { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
