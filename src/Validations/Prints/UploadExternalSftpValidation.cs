@@ -13,9 +13,6 @@ namespace valdaRia.Delivery.Domain.Validations.Prints
             RuleFor(x => x.ETaxNo).NotEmpty();
             RuleFor(x => x.Source).NotEmpty();
             RuleFor(x => x.Target).NotEmpty();
-            // FluentValidation's NotEmpty treats false as empty, so this rule passes only when
-            // IsOverride is true.
-            RuleFor(x => x.IsOverride).NotEmpty();
         }
     }
 }
