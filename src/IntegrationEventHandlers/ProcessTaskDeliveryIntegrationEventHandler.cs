@@ -30,7 +30,7 @@ public class ProcessTaskDeliveryIntegrationEventHandler : IntegrationEventHandle
                                                           IIntegrationEventHandler<ProcessTaskTransferRdScheduleIntegrationEvent>,
                                                           IIntegrationEventHandler<ResendRequestIntegrationEvent>,
                                                           IIntegrationEventHandler<ProcessTaskTransferRdCustomEvent>,
-                                                          IIntegrationEventHandler<ProcessTaskRetryEmailDeliveryEvent>
+                                                          IIntegrationEventHandler<IntegrationEvents.ProcessTaskRetryEmailDeliveryEvent>
 {
     private readonly IMediatorHandler mediator;
     public ProcessTaskDeliveryIntegrationEventHandler(
@@ -98,7 +98,7 @@ public class ProcessTaskDeliveryIntegrationEventHandler : IntegrationEventHandle
         return mediator.SendCommand(new ProcessTaskTransferRdCustomCommand(@event.CompanyCode, @event.DateStart, @event.DateEnd));
     }
 
-    public Task Handle(ProcessTaskRetryEmailDeliveryEvent @event)
+    public Task Handle(IntegrationEvents.ProcessTaskRetryEmailDeliveryEvent @event)
     {
         // The retry command takes no data from the event.
         return mediator.SendCommand(new ProcessTaskRetryEmailDeliveryCommamd());
