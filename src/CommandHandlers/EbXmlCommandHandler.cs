@@ -416,9 +416,9 @@ public class EbXmlCommandHandler(
             throw result.FinalException;
         }
 
-        // The timeline entry is written only when the status is not already Transferring, so a
-        // repeated upload of the same document adds no second TransferToRdGateway history row.
-        if (taskDetail.RdstatusId != (int)TransferRdStatus.Transferring)
+        // The timeline entry is written only when the document has none yet, so a repeated upload
+        // of the same document adds no second TransferToRdGateway history row.
+        if (!await jobTaskDetailHistoryService.AnyTimelineAsync(taskDetail.EtaxNo, taskDetail.DocumentNo, EventHistoryType.TransferToRdGateway))
         {
             await jobTaskDetailHistoryService.InsertTimelineAsync(taskDetail.EtaxNo, taskDetail.DocumentNo, taskDetail.DocumentType,
                 taskDetail.CompanyCode, EventHistoryType.TransferToRdGateway, UserHistoryType.System);

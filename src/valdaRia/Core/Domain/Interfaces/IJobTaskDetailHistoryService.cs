@@ -10,5 +10,7 @@ namespace valdaRia.Core.Domain.Interfaces
         Task InsertTimelineAsync(string eTaxNo, string documentNo, string documentType, string companyCode, EventHistoryType historyType, UserHistoryType userType, string data = null, string description = null);
 
         Task InsertTimelineFromSystemAsync(string eTaxNo, string documentNo, string documentType, string companyCode, EventHistoryType historyType, UserHistoryType userType, string data, string description, string createdBy);
+
+        Task<bool> AnyTimelineAsync(string eTaxNo, string documentNo, EventHistoryType historyType);
     }
 }

@@ -1,4 +1,5 @@
 using Microsoft.EntityFrameworkCore;
+using valdaRia.Delivery.Domain.Models.DocSign;
 using valdaRia.Delivery.Domain.Models.TOne;
 using valdaRia.Domain.Core.Events;
 
@@ -42,6 +43,8 @@ namespace valdaRia.Domain.Core.Models
         public DbSet<DocOneFile> DocOneFiles { get; set; }
         public DbSet<DocOneApisKey> DocOneApisKeys { get; set; }
         public DbSet<DocOneAccessLog> DocOneAccessLogs { get; set; }
+        public DbSet<JobTaskDetailHistory> JobTaskDetailHistories { get; set; }
+        public DbSet<Certificate> Certificates { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
