@@ -27,7 +27,7 @@ public class ResendJobTests
             new Template { TemplateId = 2, CustomerCode = "C01", TemplateContent = "@DocumentNo" },
             new SmsSender { SenderId = 1, CustomerCode = "C01", SenderName = "ACME" },
             new JobTask { EtaxNo = "E1", CompanyCode = "C01", ProductCode = "P01", TemplateNo = "T1", DateCreated = DateTime.Today },
-            new ResendRequest { Id = 7, CompanyCode = "C01", RefNo = refNo, Custom = custom, DeliveryInfo = "0899999999", Password = "pw" });
+            new ResendRequest { Id = 7, CompanyCode = "C01", RefNo = refNo, Custom = custom, DeliveryInfo = "buyer@mail.example", Password = "pw" });
         for (var i = 0; i < documents.Length; i++)
         {
             var pdf = Path.Combine(host.Root, $"D{i + 1}.pdf");
@@ -63,7 +63,8 @@ public class ResendJobTests
         Assert.True(await ServiceHost.WaitUntil(() => host.Query(db => db.EDocTaskDetails.Single().StatusId) == 134));
         var detail = host.Query(db => db.EDocTaskDetails.Single());
         Assert.Equal(("7", "REF-7", "buyer@mail.example"), (detail.AccountNo, detail.DocumentNo, detail.EmailAddress1));
-        Assert.Equal(["AttachmentFileName", "Attachment2"], host.Query(db => db.EDocTaskDetailOptions.OrderBy(o => o.OptionNo).Select(o => o.FieldName).ToArray()));
+        Assert.Equal("D1.pdf", detail.FileName);
+        Assert.Equal("D2.pdf", host.Query(db => db.EDocTaskDetailOptions.Single(o => o.DataType == "Attachment").Value));
         Assert.Equal(["D1", "D2"], host.Query(db => db.EmailDeliveryReports.Where(r => r.ResendRequestId == 7).Select(r => r.DocumentNo).Order().ToArray()));
         Assert.NotNull(host.Query(db => db.ResendRequests.Single().DateCompleted));
         foreach (var file in new[] { "D1.pdf", "D2.pdf" })
