@@ -11,17 +11,40 @@ using ZonedDateTime;
 namespace valdaRia.Core.Domain.CommandHandlers
 {
     /// <summary>
-    /// Stores one SMS delivery attempt as an SmsDeliveryReport row: SUCCESS for a valid number,
-    /// FAIL with the reject reason for an invalid one.
+    /// Records one delivery attempt of a document to one email address or telephone number:
+    /// SUCCESS when it is valid, FAIL with the reject reason otherwise.
     /// </summary>
-    public class AddSmsDeliveryReportCommandHandler(
+    public class DeliveryReportCommandHandler(
         IUnitOfWork uow,
         IMediatorHandler bus,
         IDomainNotificationHandler notifications,
         ValdaRiaDbContext dbContext)
         : CommandHandler(uow, bus, notifications),
+        IRequestHandler<AddEmailDeliveryReportCommand, bool>,
         IRequestHandler<AddSmsDeliveryReportCommand, bool>
     {
+        public async Task<bool> Handle(AddEmailDeliveryReportCommand request, CancellationToken cancellationToken)
+        {
+            if (!request.IsValid())
+            {
+                NotifyValidationErrors(request);
+                return false;
+            }
+
+            dbContext.EmailDeliveryReports.Add(new EmailDeliveryReport
+            {
+                EtaxNo = request.ETaxNo,
+                DocumentNo = request.DocumentNo,
+                Email = request.Email,
+                JobOrderNo = request.JobOrderNo,
+                ResendRequestId = request.ResendRequestId,
+                Status = Status(request.IsValidEmail),
+                RejectReason = request.RejectReason,
+                DateSent = ZonedDateTimeHelper.Now
+            });
+            return await Commit();
+        }
+
         public async Task<bool> Handle(AddSmsDeliveryReportCommand request, CancellationToken cancellationToken)
         {
             if (!request.IsValid())
@@ -37,11 +60,13 @@ namespace valdaRia.Core.Domain.CommandHandlers
                 TelephoneNo = request.TelephoneNo,
                 JobOrderNo = request.JobOrderNo,
                 ResendRequestId = request.ResendRequestId,
-                Status = (request.IsValidTelNo ? DeliveryStatus.SUCCESS : DeliveryStatus.FAIL).ToString(),
+                Status = Status(request.IsValidTelNo),
                 RejectReason = request.RejectReason,
                 DateSent = ZonedDateTimeHelper.Now
             });
             return await Commit();
         }
+
+        private static string Status(bool isValid) => (isValid ? DeliveryStatus.SUCCESS : DeliveryStatus.FAIL).ToString();
     }
 }
