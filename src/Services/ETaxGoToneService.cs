@@ -46,8 +46,7 @@ public class ETaxGoToneService(ValdaRiaDbContext db) : IETaxGoToneService
     public Task<Template> GetTemplateEmail(string customerCode, int templateId) =>
         db.Templates.FirstOrDefaultAsync(x => x.TemplateId == templateId && x.CustomerCode == customerCode);
 
-    public Task<Template> GetTemplateSms(string customerCode, int templateId) =>
-        db.Templates.FirstOrDefaultAsync(x => x.TemplateId == templateId && x.CustomerCode == customerCode);
+    public Task<Template> GetTemplateSms(string customerCode, int templateId) => GetTemplateEmail(customerCode, templateId);
 
     /// <summary>
     /// One result row: a file already archived under the same customer, name and cycle is refused.
