@@ -142,25 +142,27 @@ public class EmailJobTests
     }
 
     [Fact]
-    public async Task Retry_mails_a_failed_report_again_in_its_first_round()
+    public async Task Retry_mails_a_failed_document_once_to_each_address_in_its_first_round()
     {
         await using var host = await new ServiceHost().StartAsync();
-        SeedTask(host, null, CustomDeliverySettings.None, ("D1", "B1", "a@b.example"));
-        host.Seed(Report("D1", "a@b.example", "FAIL", 1));
+        SeedTask(host, null, CustomDeliverySettings.None, ("D1", "B1", "a@b.example,c@b.example"));
+        host.Seed(Report("D1", "a@b.example", "FAIL", 3), Report("D1", "c@b.example", "FAIL", 3));
 
         await host.PublishAsync(new ProcessTaskRetryEmailDeliveryEvent());
 
-        Assert.True(await ServiceHost.WaitUntil(() => host.Query(db => db.EmailDeliveryReports.Single().Status) == "SUCCESS"));
-        Assert.Single(Mails(host));
+        Assert.True(await ServiceHost.WaitUntil(() => host.Query(db => db.EmailDeliveryReports.All(r => r.Status == "SUCCESS"))));
+        await Task.Delay(500);
+        Assert.Equal(2, Mails(host).Length);
+        Assert.Equal(2, host.Query(db => db.EmailDeliveryReports.Count()));
     }
 
     [Fact]
-    public async Task Retry_takes_failed_reports_of_the_last_30_days_sent_before_the_round_and_an_attempt_stamps_them()
+    public async Task Retry_takes_each_failed_document_of_the_last_30_days_sent_before_the_round_once_and_an_attempt_stamps_them()
     {
         await using var host = new ServiceHost();
         SeedTask(host, null, CustomDeliverySettings.None, ("D1", "B1", "a@b.example"), ("D2", "B2", "b@b.example"));
         File.Delete(host.Query(db => db.JobTaskDetails.Find("E1", "D2").Pdfpath));
-        host.Seed(Report("D1", "a@b.example", "FAIL", 1), Report("D2", "b@b.example", "FAIL", 2),
+        host.Seed(Report("D1", "a@b.example", "FAIL", 1), Report("D1", "a@b.example", "FAIL", 1), Report("D2", "b@b.example", "FAIL", 2),
             Report("D1", "old@b.example", "FAIL", 31), Report("D1", "ok@b.example", "SUCCESS", 1));
         using var scope = host.Provider.CreateScope();
         var reports = scope.ServiceProvider.GetRequiredService<IEmailDeliveryReportRepository>();
@@ -172,7 +174,7 @@ public class EmailJobTests
 
         Assert.Empty(await reports.GetEmailDeliveriesToRetryAsync(100, Now.AddDays(-30), Now));
         Assert.Equal(["FAIL", "SUCCESS"], host.Query(db => db.JobTaskDetails.OrderByDescending(d => d.DocumentNo).Select(d => d.EmailStatus).ToList()));
-        Assert.Equal(4, host.Query(db => db.EmailDeliveryReports.Count()));
+        Assert.Equal(5, host.Query(db => db.EmailDeliveryReports.Count()));
     }
 
     [Fact]

@@ -7,9 +7,12 @@ namespace valdaRia.Core.Data.Repository
 {
     public class EmailDeliveryReportRepository(ValdaRiaDbContext context) : Repository<EmailDeliveryReport>(context), IEmailDeliveryReportRepository
     {
-        public Task<List<EmailDeliveryReport>> GetEmailDeliveriesToRetryAsync(int batchSize, DateTime startDate, DateTime jobStartTime) =>
-            DbSet.Where(x => x.Status == nameof(DeliveryStatus.FAIL) && x.DateSent >= startDate && x.DateSent < jobStartTime)
+        public Task<List<EmailDeliveryReport>> GetEmailDeliveriesToRetryAsync(int batchSize, DateTime startDate, DateTime jobStartTime)
+        {
+            var failed = DbSet.Where(x => x.Status == nameof(DeliveryStatus.FAIL) && x.DateSent >= startDate && x.DateSent < jobStartTime);
+            return failed.Where(x => !failed.Any(y => y.EtaxNo == x.EtaxNo && y.DocumentNo == x.DocumentNo && y.Id < x.Id))
                 .OrderBy(x => x.DateSent).Take(batchSize).ToListAsync();
+        }
 
         public Task<EmailDeliveryReport> GetReportByETaxNoAndDocumentNo(string eTaxNo, string documentNo) =>
             DbSet.Where(x => x.EtaxNo == eTaxNo && x.DocumentNo == documentNo).OrderByDescending(x => x.DateSent).FirstOrDefaultAsync();

@@ -7,7 +7,7 @@ namespace valdaRia.Core.Domain.Interfaces
     public interface IEmailDeliveryReportRepository : IRepository<EmailDeliveryReport>
     {
         /// <summary>
-        /// Failed reports sent between startDate and jobStartTime, at most batchSize of them.
+        /// One failed report of each document sent between startDate and jobStartTime, at most batchSize of them.
         /// </summary>
         Task<List<EmailDeliveryReport>> GetEmailDeliveriesToRetryAsync(int batchSize, DateTime startDate, DateTime jobStartTime);
 
