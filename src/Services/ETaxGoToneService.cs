@@ -64,7 +64,22 @@ public class ETaxGoToneService(ValdaRiaDbContext db) : IETaxGoToneService
 
     public Task<DocOneAccessLog> InsertDocOneLog(DocOneAccessLog log) => Insert(log);
 
-    public Task<EDocTask> InsertEDocTask(EDocTask task) => Insert(task);
+    /// <summary>
+    /// Null when a task of the same customer, eDoc product and cycle was made meanwhile; the
+    /// refused task is no longer tracked.
+    /// </summary>
+    public async Task<EDocTask> InsertEDocTask(EDocTask task)
+    {
+        try
+        {
+            return await Insert(task);
+        }
+        catch (DbUpdateException)
+        {
+            db.Entry(task).State = EntityState.Detached;
+            return null;
+        }
+    }
 
     public Task<EDocSmsreport> InsertSmsReport(EDocSmsreport smsreport) => Insert(smsreport);
 
@@ -89,18 +104,13 @@ public class ETaxGoToneService(ValdaRiaDbContext db) : IETaxGoToneService
 
     public Task<EDocTask> EDocTaskGetByJobOrderNo(string jobOrderNo) => db.EDocTasks.FirstOrDefaultAsync(x => x.JobOrderNo == jobOrderNo);
 
-    public async Task<bool> UpdateTotalQtyTaskAsync(string jobOrderNo, UpdateTotalQtyTaskDto totalQtyTaskDto)
-    {
-        var task = await EDocTaskGetByJobOrderNo(jobOrderNo);
-        if (task == null)
-        {
-            return false;
-        }
-        task.TotalQty = (task.TotalQty ?? 0) + totalQtyTaskDto.TotalQty;
-        task.TotalEmailQty = (task.TotalEmailQty ?? 0) + totalQtyTaskDto.TotalEmailQty;
-        await db.SaveChangesAsync();
-        return true;
-    }
+    /// <summary>
+    /// Adds in the database itself, so updates running at the same time all count.
+    /// </summary>
+    public async Task<bool> UpdateTotalQtyTaskAsync(string jobOrderNo, UpdateTotalQtyTaskDto totalQtyTaskDto) =>
+        await db.EDocTasks.Where(x => x.JobOrderNo == jobOrderNo).ExecuteUpdateAsync(s => s
+            .SetProperty(x => x.TotalQty, x => (x.TotalQty ?? 0) + totalQtyTaskDto.TotalQty)
+            .SetProperty(x => x.TotalEmailQty, x => (x.TotalEmailQty ?? 0) + totalQtyTaskDto.TotalEmailQty)) > 0;
 
     private async Task<T> Insert<T>(T entity) where T : class
     {

@@ -261,4 +261,27 @@ public class EmailJobTests
         Assert.Equal(["1 EmailAddress=a@b.example,b@b.example", "2 AttachmentFileName=R1.pdf", "3 Attachment3=D2.pdf", "4 Attachment4=D3.pdf", "5 DocTitle=Invoice 05"],
             host.Query(db => db.EDocTaskDetailOptions.OrderBy(o => o.OptionNo).Select(o => o.OptionNo + " " + o.FieldName + "=" + o.Value).ToList()));
     }
+
+    [Fact]
+    public async Task EDoc_task_quantity_updates_running_at_the_same_time_all_count()
+    {
+        await using var host = new ServiceHost();
+        SeedTask(host, null, CustomDeliverySettings.None);
+        using (var scope = host.Provider.CreateScope())
+        {
+            Assert.True(await Bus(scope).SendCommand(new CreateEDocTaskCommand("C1", "P1", "T1", Now.Date, DeliveryType.Email)));
+        }
+        var jobOrderNo = host.Query(db => db.EDocTasks.Single().JobOrderNo);
+
+        // As the delivery handlers do: the task is looked up in the scope, then its quantity raised.
+        var updates = await Task.WhenAll(Enumerable.Range(0, 8).Select(_ => Task.Run(async () =>
+        {
+            using var scope = host.Provider.CreateScope();
+            return await Bus(scope).SendCommand(new CreateEDocTaskCommand("C1", "P1", "T1", Now.Date, DeliveryType.Email))
+                && await Bus(scope).SendCommand(new UpdateEDocTaskQtyCommand(jobOrderNo, 1, "Email"));
+        })));
+
+        Assert.All(updates, Assert.True);
+        Assert.Equal("8 8", host.Query(db => db.EDocTasks.Select(t => t.TotalQty + " " + t.TotalEmailQty).Single()));
+    }
 }

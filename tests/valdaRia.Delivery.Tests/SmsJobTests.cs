@@ -123,14 +123,16 @@ public class SmsJobTests
     }
 
     [Fact]
-    public async Task Send_all_sms_queues_one_scheduled_sms_per_failed_detail_of_the_company()
+    public async Task Send_all_sms_queues_one_scheduled_sms_per_failed_detail_of_the_company_into_one_eDoc_task()
     {
-        await using var host = await Host(details: 2, start: true);
+        await using var host = await Host(details: 3, start: true);
 
         Assert.False(await Send(host, new SendAllSmsCommand(new SendAllJobDetail { CompanyCode = "C02", DateStart = DateCreated, DateEnd = DateCreated })));
         Assert.True(await Send(host, new SendAllSmsCommand(new SendAllJobDetail { CompanyCode = "C01", DateStart = DateCreated, DateEnd = DateCreated })));
 
-        Assert.True(await ServiceHost.WaitUntil(() => Sent(host).SequenceEqual(["D1", "D2"])));
+        // The scheduled events run side by side; one that loses the race for the task waits up to 30 s and retries.
+        Assert.True(await ServiceHost.WaitUntil(() => Sent(host).SequenceEqual(["D1", "D2", "D3"]) && host.Query(db => db.EDocTasks.Sum(t => t.TotalQty)) == 3, seconds: 60));
+        Assert.Single(host.Query(db => db.EDocTasks.ToList()));
     }
 
     // Rules the messages rest on.

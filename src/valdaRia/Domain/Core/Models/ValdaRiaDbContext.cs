@@ -60,6 +60,7 @@ namespace valdaRia.Domain.Core.Models
             modelBuilder.Entity<StoredEvent>().HasKey(x => x.Id);
 
             modelBuilder.Entity<EDocTask>().HasKey(x => x.JobOrderNo);
+            modelBuilder.Entity<EDocTask>().HasIndex(x => new { x.CustomerCode, x.ProductCode, x.Cycle }).IsUnique();
             modelBuilder.Entity<EDocTaskDetail>(e =>
             {
                 e.HasKey(x => new { x.JobOrderNo, x.AccountNo, x.DocumentNo });
