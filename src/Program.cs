@@ -50,7 +50,6 @@ public static class Program
         services.AddMediatR(cfg => cfg.RegisterServicesFromAssembly(assembly));
         services.AddAutoMapper(cfg => { }, assembly);
         services.AddHttpClient();
-        services.AddHttpClient("ebXML");
 
         services.AddSingleton<RabbitMQEventBus>();
         services.AddSingleton<IEventBus>(sp => sp.GetRequiredService<RabbitMQEventBus>());

@@ -130,7 +130,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
         }
 
         /// <summary>
-        /// Sends a single document. The delivery type is ResendSms when a resend request id is
+        /// Sends a single document. The delivery type is SmsResend when a resend request id is
         /// present.
         /// </summary>
         public async Task<bool> Handle(ProcessTaskScheduleSmsDeliveryCommand request, CancellationToken cancellationToken)

@@ -26,7 +26,6 @@ namespace valdaRia.Delivery.Domain.Mappings
                 .ForMember(d => d.EDocResendRequests, o => o.Ignore());
             CreateMap<EDocTaskDetailViewModel, EDocTaskDetailOption>()
                 .ForMember(d => d.EDocTaskDetail, o => o.Ignore());
-            CreateMap<EDocTask, EDocTaskViewModel>();
             CreateMap<JobTaskDetail, JobTaskDetailForRdDelivery>();
             CreateMap<UserDto, User>()
                 .ForMember(d => d.DisplayName, o => o.MapFrom(s => s.FullName));

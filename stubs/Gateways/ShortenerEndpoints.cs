@@ -1,5 +1,4 @@
-// Stand-in for the URL shortener: hands out short codes (kept as files under data/shortener) and
-// redirects a short code to its long URL.
+// Stand-in for the URL shortener: hands out short codes (kept as files under data/shortener).
 using System.Text.Json;
 
 namespace Gateways;
@@ -26,14 +25,6 @@ public class ShortenerEndpoints : IGatewayEndpoints
             var code = Convert.ToHexString(Guid.NewGuid().ToByteArray())[..8].ToLowerInvariant();
             await File.WriteAllTextAsync(Path.Combine(folder, code + ".json"), JsonSerializer.Serialize(link));
             return Results.Json(new { ShortUrl = $"{request.Scheme}://{request.Host}/{code}", LongUrl = link.Url, link.Title });
-        });
-
-        app.MapGet("/{code:regex(^[0-9a-f]{{8}}$)}", (string code) =>
-        {
-            var file = Path.Combine(folder, code + ".json");
-            return File.Exists(file)
-                ? Results.Redirect(JsonSerializer.Deserialize<ShortLink>(File.ReadAllText(file)).Url)
-                : Results.NotFound();
         });
     }
 }

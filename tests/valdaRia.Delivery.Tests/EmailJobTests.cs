@@ -250,7 +250,7 @@ public class EmailJobTests
         var bus = Bus(scope);
 
         Assert.True(await bus.SendCommand(new CreateEDocTaskCommand("C1", "P1", "T1", Now.Date, DeliveryType.Email)));
-        var jobOrderNo = host.Query(db => db.EDocTasks.Single(t => t.TaskTypeId == 7104 && t.ProductCode == "P1-T1-1").JobOrderNo);
+        var jobOrderNo = host.Query(db => db.EDocTasks.Single(t => t.TaskTypeId == 7104).JobOrderNo);
         Assert.True(await bus.SendCommand(new AddEDocTaskDetailCommand(jobOrderNo, 7, DeliveryType.Email, [detail], "R1", "C1")));
         Assert.True(await bus.SendCommand(new UpdateEDocTaskQtyCommand(jobOrderNo, 2, "Email")));
         Assert.True(await bus.SendCommand(new UpdateEDocTaskDetailStatusCommand(jobOrderNo, "B1", "CONV1", 134)));

@@ -1,7 +1,10 @@
+using System.Reflection;
 using MediatR;
 using Microsoft.Extensions.DependencyInjection;
+using valdaRia.Core.Domain.EventHandlers;
 using valdaRia.Core.Domain.Events;
 using valdaRia.Delivery.Domain.Commands.Emails;
+using valdaRia.Delivery.Domain.IntegrationEventHandlers;
 using valdaRia.Delivery.Domain.IntegrationEvents;
 using valdaRia.Domain.Core.Bus;
 using valdaRia.Domain.Core.Commands;
@@ -60,5 +63,19 @@ public class KernelTests
         await host.PublishAsync(new TestDelayMsgEvent { Message = "hello-bus" });
 
         Assert.True(await ServiceHost.WaitUntil(() => host.Logs.ToArray().Any(l => l.Contains("Received TestDelayMsgEvent with Message: hello-bus"))));
+    }
+
+    [Fact]
+    public async Task A_handler_s_own_scope_is_disposed_with_the_message_scope_that_resolved_it()
+    {
+        await using var host = new ServiceHost();
+        var messageScope = host.Provider.CreateScope();
+        var handler = messageScope.ServiceProvider.GetRequiredService<ProcessTaskDeliveryIntegrationEventHandler>();
+        var handlerScope = (IServiceScope)typeof(IntegrationEventHandler)
+            .GetProperty("ServiceScope", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(handler);
+
+        messageScope.Dispose();
+
+        Assert.Throws<ObjectDisposedException>(() => handlerScope.ServiceProvider.GetService<IMediatorHandler>());
     }
 }

@@ -69,9 +69,6 @@ public class LineUserWebhookJobTests
         var pushed = JObject.Parse(File.ReadAllText(Directory.GetFiles(Path.Combine(host.Root, "gateways", "line")).Single()));
         Assert.Equal("U1", (string)pushed["to"]);
         Assert.Equal(request.DocumentUri.ToString(), (string)pushed["messages"][0]["contents"]["footer"]["contents"][0]["action"]["uri"]);
-        using var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
-        var shortLink = await client.GetAsync(request.DocumentUri);
-        Assert.StartsWith(host.GatewayUrl + "/docone/acme/", shortLink.Headers.Location.ToString());
     }
 
     [Fact]

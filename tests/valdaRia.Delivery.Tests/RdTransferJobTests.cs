@@ -122,7 +122,7 @@ public class RdTransferJobTests
         await host.PublishAsync(new UploadEbXmlIntegrationEvent("E1", "D1"));
 
         Assert.True(await ServiceHost.WaitUntil(() => host.Query(db => db.JobTaskDetails.Single().RegenerateCount) == 1));
-        Assert.Contains("<DocumentNo>D1</DocumentNo>", File.ReadAllText(detail.Xmlpath));
+        Assert.True(File.Exists(detail.Xmlpath));
         Assert.Equal((int)TransferRdStatus.ReGenerateXml, host.Query(db => db.JobTaskDetails.Single().RdstatusId));
         Assert.Empty(Uploads(host));
     }

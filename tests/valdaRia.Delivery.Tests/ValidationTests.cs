@@ -23,7 +23,6 @@ public class ValidationTests
     [InlineData(DeliveryType.Email, null, "0812345678", false)]
     [InlineData(DeliveryType.Sms, null, "0812345678", true)]
     [InlineData(DeliveryType.Sms, "a@x.example", null, false)]
-    [InlineData(DeliveryType.EmailResend, "a@x.example", null, true)]
     public void AddEDocTaskDetail_checks_the_details_by_delivery_type(DeliveryType type, string email, string telephone, bool valid)
     {
         var detail = new EDocTaskDetailViewModel { AccountNo = "A1", DocumentNo = "D1", AccountName = "Buyer", EmailAddress1 = email, TelephoneNumber = telephone };

@@ -14,9 +14,6 @@ public class ExceptionlessClient
     /// <summary>Where submitted events are written.</summary>
     public TextWriter Log { get; set; } = Console.Error;
 
-    /// <summary>Creates a log event.</summary>
-    public EventBuilder CreateLog(string message) => new(this, "log", null, message, null);
-
     /// <summary>Creates a log event with a source.</summary>
     public EventBuilder CreateLog(string source, string message) => new(this, "log", source, message, null);
 

@@ -3,13 +3,8 @@ using EventBus.Events;
 
 namespace EventBus.Abstractions;
 
-/// <summary>Marker for integration event handlers.</summary>
-public interface IIntegrationEventHandler
-{
-}
-
 /// <summary>Handles one integration event type.</summary>
-public interface IIntegrationEventHandler<in TIntegrationEvent> : IIntegrationEventHandler
+public interface IIntegrationEventHandler<in TIntegrationEvent>
     where TIntegrationEvent : IntegrationEvent
 {
     /// <summary>Handles one received event.</summary>

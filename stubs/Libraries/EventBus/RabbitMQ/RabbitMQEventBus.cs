@@ -21,8 +21,6 @@ namespace EventBus.RabbitMQ;
 /// </summary>
 public class RabbitMQEventBus : IEventBus, IAsyncDisposable
 {
-    private const int ConnectAttempts = 6;
-
     private static readonly JsonSerializerSettings ReadSettings = new()
     {
         ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor,
@@ -101,9 +99,6 @@ public class RabbitMQEventBus : IEventBus, IAsyncDisposable
             handlers.Add((typeof(T), typeof(TH)));
         }
         _logger.LogInformation("Subscribed {Handler} to {RoutingKey}", typeof(TH).Name, routingKey);
-
-        if (_consumerChannel != null)
-            _ = BindLateAsync(routingKey);
     }
 
     /// <summary>Declares the exchange and queue, binds every subscribed event name and starts consuming.</summary>
@@ -237,26 +232,6 @@ public class RabbitMQEventBus : IEventBus, IAsyncDisposable
         }
     }
 
-    private async Task BindLateAsync(string routingKey)
-    {
-        try
-        {
-            await _consumeLock.WaitAsync();
-            try
-            {
-                await _consumerChannel.QueueBindAsync(_settings.QueueName, _settings.ExchangeName, routingKey);
-            }
-            finally
-            {
-                _consumeLock.Release();
-            }
-        }
-        catch (Exception ex)
-        {
-            _logger.LogError(ex, "Binding {RoutingKey} failed", routingKey);
-        }
-    }
-
     private Task DeclareExchangeAsync(IChannel channel, CancellationToken cancellationToken) =>
         channel.ExchangeDeclareAsync(_settings.ExchangeName, ExchangeType.Direct, durable: true, autoDelete: false,
             arguments: null, cancellationToken: cancellationToken);
@@ -281,23 +256,9 @@ public class RabbitMQEventBus : IEventBus, IAsyncDisposable
                 AutomaticRecoveryEnabled = true,
                 TopologyRecoveryEnabled = true
             };
-
-            for (var attempt = 1; ; attempt++)
-            {
-                try
-                {
-                    _connection = await factory.CreateConnectionAsync(cancellationToken);
-                    _logger.LogInformation("Connected to RabbitMQ at {Host}:{Port}", _settings.HostName, _settings.Port);
-                    return _connection;
-                }
-                catch (Exception ex) when (attempt < ConnectAttempts && ex is not OperationCanceledException)
-                {
-                    var delay = TimeSpan.FromSeconds(Math.Pow(2, attempt - 1));
-                    _logger.LogWarning(ex, "RabbitMQ not reachable (attempt {Attempt}/{Max}); retrying in {Delay}",
-                        attempt, ConnectAttempts, delay);
-                    await Task.Delay(delay, cancellationToken);
-                }
-            }
+            _connection = await factory.CreateConnectionAsync(cancellationToken);
+            _logger.LogInformation("Connected to RabbitMQ at {Host}:{Port}", _settings.HostName, _settings.Port);
+            return _connection;
         }
         finally
         {

@@ -4,7 +4,7 @@ namespace valdaRia.Core.Domain.Helpers
 {
     /// <summary>
     /// Decrypts the values stored encrypted on products and companies with the key the service
-    /// is configured with (AppSettings.EncryptionKey).
+    /// is configured with (the AppSettings:EncryptionKey setting).
     /// </summary>
     public static class EncryptionHelper
     {

@@ -19,8 +19,6 @@ namespace valdaRia.Core.Domain.Models
         /// </summary>
         public string ValdaRiaDocOneEndpoint { get; set; }
 
-        public string EncryptionKey { get; set; }
-
         public string LineMessagingEndpoint { get; set; }
 
         public ShortenUrlSettings GofiveShortenUrl { get; set; }

@@ -4,7 +4,6 @@ namespace valdaRia.Domain.Core.Models
     {
         public int Id { get; set; }
         public string SellerTaxNo { get; set; }
-        public string ProfileCode { get; set; }
         public string GatewayEndpoint { get; set; }
     }
 }
