@@ -1,4 +1,5 @@
 using System.Text.Json;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
@@ -44,7 +45,7 @@ public class SmsJobTests
             {
                 EtaxNo = "E1", DocumentNo = $"D{i}", CompanyCode = "C01", ProductCode = "P01", TemplateNo = "T1", DocumentType = "T02",
                 SellerTaxNo = "0105500000001", BuyerNo = "B1", BuyerName = "Buyer", EmailAddress1 = "buyer@mail.example", SmstelNo = telNo,
-                Pdfpath = pdf, SmsStatus = "FAIL", DateDocument = DateDocument, DateCreated = DateCreated
+                Pdfpath = pdf, DateDocument = DateDocument, DateCreated = DateCreated
             });
         }
         return start ? await host.StartAsync() : host;
@@ -120,16 +121,23 @@ public class SmsJobTests
     }
 
     [Fact]
-    public async Task Send_all_sms_queues_one_scheduled_sms_per_failed_detail_of_the_company_into_one_eDoc_task()
+    public async Task Send_all_sms_queues_one_scheduled_sms_per_detail_whose_sms_failed_into_one_eDoc_task()
     {
-        await using var host = await Host(details: 3, start: true);
+        await using var host = await Host(telNo: "12345", details: 3, start: true);
+        foreach (var documentNo in new[] { "D1", "D2", "D3" })
+        {
+            await host.PublishAsync(new ProcessTaskScheduleSmsDeliveryIntegrationEvent("E1", documentNo));
+        }
+        // The scheduled events run side by side; one that loses the race for the task waits up to 30 s and retries.
+        Assert.True(await ServiceHost.WaitUntil(() => host.Query(db => db.JobTaskDetails.Count(d => d.SmsStatus == "FAIL")) == 3, seconds: 60));
+        host.Query(db => db.JobTaskDetails.ExecuteUpdate(s => s.SetProperty(d => d.SmstelNo, "0812345678")));
 
         Assert.False(await Send(host, new SendAllSmsCommand(new SendAllJobDetail { CompanyCode = "C02", DateStart = DateCreated, DateEnd = DateCreated })));
         Assert.True(await Send(host, new SendAllSmsCommand(new SendAllJobDetail { CompanyCode = "C01", DateStart = DateCreated, DateEnd = DateCreated })));
 
-        // The scheduled events run side by side; one that loses the race for the task waits up to 30 s and retries.
-        Assert.True(await ServiceHost.WaitUntil(() => Sent(host).SequenceEqual(["D1", "D2", "D3"]) && host.Query(db => db.EDocTasks.Sum(t => t.TotalQty)) == 3, seconds: 60));
+        Assert.True(await ServiceHost.WaitUntil(() => Sent(host).SequenceEqual(["D1", "D2", "D3"]) && host.Query(db => db.EDocTasks.Sum(t => t.TotalQty)) == 3));
         Assert.Single(host.Query(db => db.EDocTasks.ToList()));
+        Assert.All(host.Query(db => db.JobTaskDetails.ToList()), d => Assert.Equal("SUCCESS", d.SmsStatus));
     }
 
     // Rules the messages rest on.

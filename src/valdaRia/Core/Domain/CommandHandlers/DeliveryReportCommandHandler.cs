@@ -12,7 +12,8 @@ namespace valdaRia.Core.Domain.CommandHandlers
 {
     /// <summary>
     /// Records one delivery attempt of a document to one email address or telephone number:
-    /// SUCCESS when it is valid, FAIL with the reject reason otherwise.
+    /// SUCCESS when it is valid, FAIL with the reject reason otherwise. An SMS attempt's status
+    /// also becomes its detail's SmsStatus.
     /// </summary>
     public class DeliveryReportCommandHandler(
         IUnitOfWork uow,
@@ -64,6 +65,11 @@ namespace valdaRia.Core.Domain.CommandHandlers
                 RejectReason = request.RejectReason,
                 DateSent = ZonedDateTimeHelper.Now
             });
+            var detail = await dbContext.JobTaskDetails.FindAsync([request.ETaxNo, request.DocumentNo], cancellationToken);
+            if (detail != null)
+            {
+                detail.SmsStatus = Status(request.IsValidTelNo);
+            }
             return await Commit();
         }
 
