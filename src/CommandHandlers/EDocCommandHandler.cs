@@ -187,9 +187,10 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                         })
                     .ExecuteAsync(async cancellationToken =>
                     {
-                        // The skip count and the list of new details are kept across attempts. On
-                        // a retry, details saved by an earlier attempt are counted as skipped.
+                        // Each attempt starts from an empty list of new details. On a retry,
+                        // details saved by an earlier attempt are counted as skipped.
                         int skipCount = 0;
+                        taskDetails.Clear();
 
                         foreach (var valdaRiaTone in request.Details)
                         {

@@ -103,13 +103,15 @@ public class EbXmlCommandHandler(
         var batchSize = request.BatchSize;
 
         List<JobTaskDetail> taskDetails;
+        var skipped = 0;
         do
         {
             //Clear notification
             ClearNotification();
 
             // The filter requires RdstatusId to be null, and UploadEbXmlAsync sets it, so each
-            // pass of the loop reads documents not yet handled.
+            // pass of the loop reads documents not yet handled; the ones it skipped keep a null
+            // status and are passed over by count, in an order that ties do not change.
             taskDetails = await jobTaskDetailRepository.GetAll().AsNoTracking()
                 .Where(w => w.EtaxNo == request.ETaxNo
                             && w.RdstatusId == null
@@ -117,6 +119,8 @@ public class EbXmlCommandHandler(
                             && DocumentRdSupported.Contains(w.DocumentType)
                             && w.DateAutoSendRd == null)
                 .OrderBy(it => it.DateCreated)
+                .ThenBy(it => it.DocumentNo)
+                .Skip(skipped)
                 .Take(batchSize)
                 .ToListAsync(cancellationToken);
 
@@ -128,7 +132,7 @@ public class EbXmlCommandHandler(
                 return false;
             }
 
-            await UploadEbXmlAsync(mapper.Map<List<JobTaskDetailForRdDelivery>>(taskDetails));
+            skipped += await UploadEbXmlAsync(mapper.Map<List<JobTaskDetailForRdDelivery>>(taskDetails));
         } while (taskDetails.Count >= batchSize);
 
         return true;
@@ -159,6 +163,7 @@ public class EbXmlCommandHandler(
             .WaitAndRetryAsync(5, retryAttempt =>
                 TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)));
         List<JobTaskDetailForRdDelivery> taskDetails;
+        var skipped = 0;
         do
         {
             //Clear notification
@@ -172,7 +177,8 @@ public class EbXmlCommandHandler(
                     request.TemplateNo,
                     dateBegin,
                     dateEnd,
-                    batchSize);
+                    batchSize,
+                    skipped);
             });
 
 
@@ -182,7 +188,7 @@ public class EbXmlCommandHandler(
                 return false;
             }
 
-            await UploadEbXmlAsync(taskDetails);
+            skipped += await UploadEbXmlAsync(taskDetails);
         } while (taskDetails.Count >= batchSize);
 
         return true;
@@ -205,6 +211,7 @@ public class EbXmlCommandHandler(
                 TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)));
 
         List<JobTaskDetailForRdDelivery> taskDetails;
+        var skipped = 0;
         do
         {
             //Clear notification
@@ -216,7 +223,8 @@ public class EbXmlCommandHandler(
                     request.CompanyCode,
                     request.DateStart,
                     request.DateEnd,
-                    batchSize);
+                    batchSize,
+                    skipped);
             });
 
 
@@ -227,15 +235,16 @@ public class EbXmlCommandHandler(
                 return false;
             }
 
-            await UploadEbXmlAsync(taskDetails);
+            skipped += await UploadEbXmlAsync(taskDetails);
         } while (taskDetails.Count >= batchSize);
 
         return true;
     }
 
     //uploadd when timer
-    private async Task UploadEbXmlAsync(List<JobTaskDetailForRdDelivery> taskDetails)
+    private async Task<int> UploadEbXmlAsync(List<JobTaskDetailForRdDelivery> taskDetails)
     {
+        var skipped = 0;
         // One registration lookup per distinct SellerTaxNo instead of one per document; a null
         // value means no accepted, active registration.
         var traderStatuses = taskDetails
@@ -252,10 +261,12 @@ public class EbXmlCommandHandler(
             {
                 // A detail whose ConversationId does not start with the seller's profile code is
                 // skipped. With no accepted, active registration the prefix is "EMPTY", so any
-                // non-empty ConversationId not starting with that text is skipped as well.
+                // non-empty ConversationId not starting with that text is skipped as well, and
+                // counted, so that the caller's next batch passes over it.
                 if (!detail.ConversationId?.StartsWith(traderStatuses[detail.SellerTaxNo]?.ProfileCode ?? EMPTY) ??
                     false)
                 {
+                    skipped++;
                     continue;
                 }
             }
@@ -274,6 +285,7 @@ public class EbXmlCommandHandler(
         // One commit per batch; a failure here leaves the events already published while the
         // status updates are lost.
         await Commit();
+        return skipped;
     }
 
     //upload when job task create &

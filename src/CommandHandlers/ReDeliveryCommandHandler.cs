@@ -145,14 +145,20 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                 }
 
                 // When all matched details share one RefDocumentNo, only that chosen detail is
-                // emailed, so a single email carries one PDF rather than every match.
+                // emailed, so a single email carries one PDF rather than every match. A request
+                // whose eDoc task detail could not be added is not completed.
+                bool isQueued;
                 if (jobTaskDetails.GroupBy(it => it.RefDocumentNo).Count() == 1)
                 {
-                    await SendEmail(resendRequest, eDocTask.JobOrderNo, new List<JobTaskDetail>(1) { jobTaskDetail }, product, company);
+                    isQueued = await SendEmail(resendRequest, eDocTask.JobOrderNo, new List<JobTaskDetail>(1) { jobTaskDetail }, product, company);
                 }
                 else
                 {
-                    await SendEmail(resendRequest, eDocTask.JobOrderNo, jobTaskDetails, product, company);
+                    isQueued = await SendEmail(resendRequest, eDocTask.JobOrderNo, jobTaskDetails, product, company);
+                }
+                if (!isQueued)
+                {
+                    return false;
                 }
             }
             else if (request.DeliveryMethod == DeliveryMethod.Sms)
@@ -180,7 +186,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             return true;
         }
 
-        private async Task SendEmail(ResendRequest resendRequest, string jobOrderNo, List<JobTaskDetail> jobTaskDetails, Product product, Company company)
+        private async Task<bool> SendEmail(ResendRequest resendRequest, string jobOrderNo, List<JobTaskDetail> jobTaskDetails, Product product, Company company)
         {
             var notDigitalSigned = resendRequest.RefNo;
             if (string.IsNullOrEmpty(notDigitalSigned) && !string.IsNullOrEmpty(resendRequest.Custom))
@@ -260,8 +266,10 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
 
                 // This event follows the per-file copy events and lists every distinct attachment
                 // name, including the main file.
-                await eventBus.PublishAsync(new FileForEDocCopiedIntegrationEvent(jobOrderNo, eDocTaskDetail.AccountNo, eDocTaskDetail.DocumentNo, string.Empty, jobTaskDetail.DocumentNo, attachments.Distinct().ToArray()));
+                await eventBus.PublishAsync(new FileForEDocCopiedIntegrationEvent(jobOrderNo, eDocTaskDetail.AccountNo, eDocTaskDetail.DocumentNo, jobTaskDetail.EtaxNo, jobTaskDetail.DocumentNo, attachments.Distinct().ToArray()));
+                return true;
             }
+            return false;
         }
     }
 

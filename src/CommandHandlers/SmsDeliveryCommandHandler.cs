@@ -325,6 +325,9 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                                                     .Split(",")
                                                     .Distinct()
                                                     .ToArray() ?? Array.Empty<string>();
+            // Every number gets its own report and message; the result is true only when each
+            // message was sent.
+            var isSent = true;
             foreach (var telNo in telNos.Where(it => !string.IsNullOrEmpty(it)))
             {
                 var isValidTelno = SmsFormatValidation.Validate(telNo);
@@ -342,10 +345,10 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                 var smsContent = await PasteValuesToTemplate(new StringBuilder(smsTemplateContent), eDocTaskDetailViewModel, subDomain, docOneFile.DocId, company, company.HashKey);
 
                 // Send SMS
-                return await smsService.SendMessage(isValidTelno, jobOrderNo, jobTaskDetail.DocumentNo, jobTaskDetail.ConversationId, telNo, senderName, smsContent);
+                isSent &= await smsService.SendMessage(isValidTelno, jobOrderNo, jobTaskDetail.DocumentNo, conversationId, telNo, senderName, smsContent);
             }
 
-            return true;
+            return isSent;
         }
 
         /// <summary>

@@ -77,7 +77,8 @@ namespace valdaRia.Delivery.Domain.IntegrationEventHandlers
                 return;
             }
 
-            long documentId = jobTaskDetail.PdfDocOneFileId.Value;
+            // A missing detail or DocOne file gives 0, which GetDownloadUri refuses.
+            long documentId = jobTaskDetail?.PdfDocOneFileId ?? 0;
 
             string companyCode = templateToken.CompanyCode;
             var documentUri = await GetDownloadUri(dateCreated, company.SubDomain, documentId, companyCode, company.HashKey);

@@ -80,6 +80,26 @@ public class EmailJobTests
     }
 
     [Theory]
+    [InlineData(null, CustomDeliverySettings.None)]
+    [InlineData(7, CustomDeliverySettings.None)]
+    [InlineData(7, CustomDeliverySettings.EmailGroupByInvoiceNo)]
+    public async Task Task_email_counts_only_the_documents_sent_and_answers_false_when_one_fails(int? templateId, CustomDeliverySettings settings)
+    {
+        await using var host = await new ServiceHost().StartAsync();
+        SeedTask(host, templateId, settings, ("D1", "B1", null), ("D2", "B2", "b@b.example"));
+        host.Query(db =>
+        {
+            db.JobTaskDetails.Find("E1", "D1").EmailAddress2 = "not-an-address";
+            return db.SaveChanges();
+        });
+        using var scope = host.Provider.CreateScope();
+
+        Assert.False(await Bus(scope).SendCommand(new ProcessTaskEmailDeliveryCommand("E1")));
+
+        Assert.Equal(1, host.Query(db => db.EDocTasks.Single().TotalQty));
+    }
+
+    [Theory]
     [InlineData(true)]
     [InlineData(false)]
     public async Task Task_email_with_a_custom_template_queues_eDoc_rows_and_copies(bool groupByInvoiceNo)

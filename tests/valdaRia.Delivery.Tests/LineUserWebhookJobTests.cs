@@ -71,17 +71,20 @@ public class LineUserWebhookJobTests
         Assert.Equal(request.DocumentUri.ToString(), (string)pushed["messages"][0]["contents"]["footer"]["contents"][0]["action"]["uri"]);
     }
 
-    [Fact]
-    public async Task Line_message_with_a_bad_job_task_request_id_only_logs()
+    [Theory]
+    [InlineData("bad-", "Invalid JobTaskRequestId")]
+    [InlineData("", "Unable to create a valid document URL")] // no task detail, so no DocOne file
+    public async Task Line_message_with_a_bad_job_task_request_id_or_no_document_only_logs(string prefix, string message)
     {
         await using var host = await new ServiceHost().StartAsync();
-        var badId = "bad-" + Guid.NewGuid();
+        var id = Guid.NewGuid().ToString();
+        host.Seed(new Company { CompanyCode = id, SubDomain = "acme", HashKey = "hk" }, new TemplateToken { Token = "tok", CompanyCode = id });
 
-        await host.PublishAsync(LineEvent(badId));
+        await host.PublishAsync(LineEvent(prefix + id));
 
         Assert.True(await ServiceHost.WaitUntil(() =>
         {
-            lock (ErrorLog) return ErrorLog.ToString().Split('\n').Any(l => l.Contains("Invalid JobTaskRequestId") && l.Contains(badId));
+            lock (ErrorLog) return ErrorLog.ToString().Split('\n').Any(l => l.Contains(message) && l.Contains(id));
         }));
     }
 

@@ -178,7 +178,10 @@ public class RdTransferJobTests
             Detail(host, "D4", conversationId: "EMPTY-1", seller: "0999999999999"), Detail(host, "D5", conversationId: "P0001-2", seller: "0999999999999"));
         using var scope = host.Provider.CreateScope();
 
-        Assert.True(await scope.ServiceProvider.GetRequiredService<IMediatorHandler>().SendCommand(new ProcessTaskTransferRdCommand("E1")));
+        // Two a batch, so that a later batch holds only skipped details.
+        var transfer = scope.ServiceProvider.GetRequiredService<IMediatorHandler>().SendCommand(new ProcessTaskTransferRdCommand("E1") { BatchSize = 2 });
+        Assert.Same(transfer, await Task.WhenAny(transfer, Task.Delay(TimeSpan.FromSeconds(30))));
+        Assert.True(await transfer);
 
         Assert.Equal(["D1", "D2", "D4"], host.Query(db => db.JobTaskDetails.Where(d => d.RdstatusId == Transferring).Select(d => d.DocumentNo).OrderBy(d => d).ToList()));
     }

@@ -1,10 +1,13 @@
 using System.Text.Json;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
+using RabbitMQ.Client;
 using valdaRia.Core.Domain.Models.Enums;
 using valdaRia.Delivery.Domain.Commands.Delivery;
 using valdaRia.Delivery.Domain.Events;
+using valdaRia.Delivery.Domain.IntegrationEvents;
 using valdaRia.Delivery.Domain.Models.TOne;
 using valdaRia.Domain.Core.Bus;
 using valdaRia.Domain.Core.Models;
@@ -57,6 +60,10 @@ public class ResendJobTests
     public async Task Email_resend_queues_one_eDoc_detail_with_both_documents_encrypted_and_completes_the_request()
     {
         await using var host = await Host("REF-7", null, [("T1", "R1"), ("T1", "R2")]);
+        using var connection = await new ConnectionFactory { HostName = "localhost" }.CreateConnectionAsync();
+        using var channel = await connection.CreateChannelAsync();
+        var queue = (await channel.QueueDeclareAsync()).QueueName;
+        await channel.QueueBindAsync(queue, "valdaria_test_" + Path.GetFileName(host.Root), nameof(FileForEDocCopiedIntegrationEvent));
 
         await host.PublishAsync(Request(DeliveryMethod.Email, "buyer@mail.example"));
 
@@ -67,6 +74,8 @@ public class ResendJobTests
         Assert.Equal("D2.pdf", host.Query(db => db.EDocTaskDetailOptions.Single(o => o.DataType == "Attachment").Value));
         Assert.Equal(["D1", "D2"], host.Query(db => db.EmailDeliveryReports.Where(r => r.ResendRequestId == 7).Select(r => r.DocumentNo).Order().ToArray()));
         Assert.NotNull(host.Query(db => db.ResendRequests.Single().DateCompleted));
+        var copied = JObject.Parse(System.Text.Encoding.UTF8.GetString((await channel.BasicGetAsync(queue, true)).Body.Span));
+        Assert.Equal(("E1", "D1"), ((string)copied["ETaxNo"], (string)copied["EDocDocumentNo"]));
         foreach (var file in new[] { "D1.pdf", "D2.pdf" })
         {
             var copy = Path.Combine(host.Root, "edoc", detail.JobOrderNo, file);
@@ -91,6 +100,7 @@ public class ResendJobTests
     [Theory]
     [InlineData("0001", "0001", null, false)]
     [InlineData("0001", "T1", "{\"Month\":\"05\",\"Year\":\"2024\"}", true)]
+    [InlineData("T1", "T1", null, false)] // no document number for the eDoc detail, so it is not added
     public async Task Resend_takes_the_first_document_not_of_template_0001_and_falls_back_to_the_first_custom_value(string first, string second, string custom, bool completed)
     {
         await using var host = await Host(null, custom, [(first, "R1"), (second, "R2")]);

@@ -110,6 +110,17 @@ public class SmsJobTests
     }
 
     [Fact]
+    public async Task Sms_to_a_detail_with_two_numbers_reports_and_sends_to_each()
+    {
+        await using var host = await Host(telNo: "0812345678,0898765432");
+
+        Assert.True(await Send(host, new ProcessTaskScheduleSmsDeliveryCommand("E1", "D1")));
+
+        Assert.Equal(["0812345678", "0898765432"], host.Query(db => db.SmsDeliveryReports.Select(r => r.TelephoneNo).Order().ToArray()));
+        Assert.Equal(["D1", "D1"], Sent(host));
+    }
+
+    [Fact]
     public async Task Sms_task_without_a_template_raises_no_sms_template_configured()
     {
         await using var host = await Host(product: p => p.SmstemplateId = null);

@@ -118,22 +118,21 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
                 return false;
             }
 
-            var isSuccess = false;
+            // The number of documents sent, each counted once.
+            var sentQty = 0;
 
             if (result.UseDefaultTemplate)
             {
                 foreach (var jobTaskDetail in jobTaskDetails)
                 {
-                    // isSuccess is overwritten on every iteration, so only the last document's
-                    // result reaches the final check.
-                    isSuccess = await jobTaskDetailService.SendDocumentToBuyer(request.ETaxNo, jobTaskDetail.DocumentNo, "en-GB");
+                    if (await jobTaskDetailService.SendDocumentToBuyer(request.ETaxNo, jobTaskDetail.DocumentNo, "en-GB"))
+                    {
+                        sentQty++;
+                    }
                 }
             }
             else
             {
-                // The results of the custom-template sends are discarded here, so this path always
-                // counts as successful before the task quantity update.
-                isSuccess = true;
                 if (result.Product.CustomDeliverySetting.HasFlag(CustomDeliverySettings.EmailGroupByInvoiceNo))
                 {
                     // Groups by BuyerNo, so each buyer gets one email built from all of that
@@ -141,22 +140,29 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
                     var jobTaskDetailGroup = jobTaskDetails.GroupBy(it => it.BuyerNo).ToList();
                     foreach (var buyerJobTaskDetails in jobTaskDetailGroup)
                     {
-                        await SendEmailProcessing(request.ETaxNo, result.JobOrderNo, buyerJobTaskDetails, result.Product,
-                            result.Company, result.JobTaskDateCreated);
+                        if (await SendEmailProcessing(request.ETaxNo, result.JobOrderNo, buyerJobTaskDetails, result.Product,
+                            result.Company, result.JobTaskDateCreated))
+                        {
+                            sentQty += buyerJobTaskDetails.Count();
+                        }
                     }
                 }
                 else
                 {
                     foreach (var jobTaskDetail in jobTaskDetails)
                     {
-                        await SendEmailProcessing(request.ETaxNo, result.JobOrderNo, jobTaskDetail, result.Product, result.Company, result.JobTaskDateCreated);
+                        if (await SendEmailProcessing(request.ETaxNo, result.JobOrderNo, jobTaskDetail, result.Product, result.Company, result.JobTaskDateCreated))
+                        {
+                            sentQty++;
+                        }
                     }
                 }
             }
 
-            // The quantity update runs only when sending succeeded, because && short-circuits. It
-            // counts every detail fetched, not only those that were sent.
-            return isSuccess && await eDocService.UpdateTaskQty(result.JobOrderNo, jobTaskDetails.Count, nameof(Models.Constants.DeliveryType.Email));
+            // The quantity grows by the documents sent, when there are any; the result is true only
+            // when every document was sent.
+            return sentQty > 0 && await eDocService.UpdateTaskQty(result.JobOrderNo, sentQty, nameof(Models.Constants.DeliveryType.Email))
+                && sentQty == jobTaskDetails.Count;
         }
 
         public async Task<bool> Handle(ProcessTaskScheduleEmailDeliveryCommand request, CancellationToken cancellationToken)
@@ -343,7 +349,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
                     jobTaskDetail.EtaxNo,
                     jobTaskDetail.DocumentNo,
                     pdfpath,
-                    $"{jobTaskDetail.ConversationId}.pdf", // Save for attachment purpose
+                    $"{conversationId}.pdf", // Save for attachment purpose
                     true));
             }
 
@@ -371,7 +377,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
             return isSuccess;
         }
 
-        private async Task SendEmailProcessing(string eTaxNo, string jobOrderNo, IGrouping<string, JobTaskDetail> buyerJobTaskDetails, Product product, Company company, DateTime jobTaskDateCreated)
+        private async Task<bool> SendEmailProcessing(string eTaxNo, string jobOrderNo, IGrouping<string, JobTaskDetail> buyerJobTaskDetails, Product product, Company company, DateTime jobTaskDateCreated)
         {
             string basepath = product.BasePath ?? company.BasePath;
             var root = AppSettings.CreatePath(basepath, jobTaskDateCreated.ToString("yyyyMMdd"));
@@ -429,6 +435,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
                 await eventBus.PublishAsync(new FileForEDocCopiedIntegrationEvent(
                     jobOrderNo, eDocTaskDetail.AccountNo, eDocTaskDetail.DocumentNo, eTaxNo, jobTaskDetail.DocumentNo));
             }
+            return added;
         }
 
         private static bool ShouldRaiseNoTemplateConfiguredEvent(Product product, CompanyProfile companyProfile)
@@ -513,9 +520,12 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
                     retryCount += 1;
                     // หยุดพักข้ามชั่วโมง (Wait 60 min)
                     // Exit while loop after done 3 times
-                    await Task.Delay(TimeSpan.FromMinutes(60), cancellationToken);
+                    if (retryCount < 3)
+                    {
+                        await Task.Delay(TimeSpan.FromMinutes(60), cancellationToken);
+                    }
                 }
-                catch (Exception ex)
+                catch (Exception ex) when (!cancellationToken.IsCancellationRequested)
                 {
                     _logger.LogError(ex, "Fatal error: Context might be corrupted or disposed.");
                     // A failure outside the per-document catch still uses up one of the three

@@ -7,8 +7,8 @@ namespace valdaRia.Core.Domain.Interfaces
     /// </summary>
     public interface IDeliveryService
     {
-        Task<List<JobTaskDetailForRdDelivery>> GetJobTaskDetailForRdDelivery(string companyCode, string productCode, string templateNo, DateTime dateBegin, DateTime dateEnd, int batchSize);
+        Task<List<JobTaskDetailForRdDelivery>> GetJobTaskDetailForRdDelivery(string companyCode, string productCode, string templateNo, DateTime dateBegin, DateTime dateEnd, int batchSize, int skip);
 
-        Task<List<JobTaskDetailForRdDelivery>> GetJobTaskDetailWaitingSendRdCustomAsync(string companyCode, DateTime dateStart, DateTime dateEnd, int batchSize);
+        Task<List<JobTaskDetailForRdDelivery>> GetJobTaskDetailWaitingSendRdCustomAsync(string companyCode, DateTime dateStart, DateTime dateEnd, int batchSize, int skip);
     }
 }

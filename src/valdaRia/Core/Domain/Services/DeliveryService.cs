@@ -7,11 +7,11 @@ namespace valdaRia.Core.Domain.Services
 {
     /// <summary>
     /// Pending documents of a company created in a date range: mapped, of a type the RD takes, with
-    /// no RD status and not sent automatically yet; oldest first.
+    /// no RD status and not sent automatically yet; oldest first (ties by key), after the first <c>skip</c>.
     /// </summary>
     public class DeliveryService(ValdaRiaDbContext db, IDocumentRepository documentRepository) : IDeliveryService
     {
-        public Task<List<JobTaskDetailForRdDelivery>> GetJobTaskDetailForRdDelivery(string companyCode, string productCode, string templateNo, DateTime dateBegin, DateTime dateEnd, int batchSize)
+        public Task<List<JobTaskDetailForRdDelivery>> GetJobTaskDetailForRdDelivery(string companyCode, string productCode, string templateNo, DateTime dateBegin, DateTime dateEnd, int batchSize, int skip)
         {
             var rdSupported = documentRepository.GetDocumentTypeRdSupported();
             return db.JobTaskDetails.AsNoTracking()
@@ -24,12 +24,15 @@ namespace valdaRia.Core.Domain.Services
                             && rdSupported.Contains(w.DocumentType)
                             && w.DateAutoSendRd == null)
                 .OrderBy(w => w.DateCreated)
+                .ThenBy(w => w.EtaxNo)
+                .ThenBy(w => w.DocumentNo)
+                .Skip(skip)
                 .Take(batchSize)
                 .Select(w => new JobTaskDetailForRdDelivery { EtaxNo = w.EtaxNo, DocumentNo = w.DocumentNo, SellerTaxNo = w.SellerTaxNo, ConversationId = w.ConversationId })
                 .ToListAsync();
         }
 
-        public Task<List<JobTaskDetailForRdDelivery>> GetJobTaskDetailWaitingSendRdCustomAsync(string companyCode, DateTime dateStart, DateTime dateEnd, int batchSize) =>
-            GetJobTaskDetailForRdDelivery(companyCode, null, null, dateStart, dateEnd, batchSize);
+        public Task<List<JobTaskDetailForRdDelivery>> GetJobTaskDetailWaitingSendRdCustomAsync(string companyCode, DateTime dateStart, DateTime dateEnd, int batchSize, int skip) =>
+            GetJobTaskDetailForRdDelivery(companyCode, null, null, dateStart, dateEnd, batchSize, skip);
     }
 }
