@@ -71,14 +71,14 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                     retryCount: 6,
                     sleepDurationProvider: _ =>
                         TimeSpan.FromMilliseconds(RandomNumberGenerator.GetInt32(request.MinDelayTime ?? 1000, request.MaxDelayTime ?? 30000)),
-                    onRetry: (exception, timeSpan, context) =>
+                    onRetry: (outcome, timeSpan, context) =>
                     {
-                        exception.Exception?
+                        outcome.Exception?
                             .ToExceptionless()
                             .AddTags("CreateEDocTaskCommand")
                             .Submit();
                     })
-                .ExecuteAsync(async e =>
+                .ExecuteAsync(async ct =>
                 {
                     // The lookup runs again on every attempt, so a task created by a parallel
                     // request is reused instead of a second one being created.
@@ -175,14 +175,14 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                     .Or<TaskCanceledException>()
                     .WaitAndRetryAsync(
                         retryCount: 3,
-                        sleepDurationProvider: time => TimeSpan.FromSeconds(Math.Pow(time, 2)),
-                        onRetry: (exception, timeSpan, retryCount, context) =>
+                        sleepDurationProvider: retryAttempt => TimeSpan.FromSeconds(Math.Pow(retryAttempt, 2)),
+                        onRetry: (outcome, timeSpan, retryCount, context) =>
                         {
                             Exceptionless.ExceptionlessClient.Default
                                 .CreateLog($"[AddEDocTaskDetailCommand_FailedAttempt] JobOrderNo: {request.JobOrderNo}, Retry {retryCount}", Exceptionless.Logging.LogLevel.Info)
                                 .AddTags("eDocTaskDetail", "AddEDocTaskDetail")
                                 .AddObject(request, "request")
-                                .AddObject(exception?.Exception?.StackTrace, "exceptionStack")
+                                .AddObject(outcome?.Exception?.StackTrace, "exceptionStack")
                                 .Submit();
                         })
                     .ExecuteAsync(async cancellationToken =>
@@ -261,7 +261,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
 
                             // Only values that are not empty become options, and they are added in
                             // this fixed order.
-                            var excludeOptionList = new List<(string, string)>()
+                            var extraOptions = new List<(string, string)>()
                             {
                                 ("ProductName", valdaRiaTone.ProductName),
                                 ("DocumentName", valdaRiaTone.DocumentName),
@@ -269,7 +269,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                                 ("BuyerNo", valdaRiaTone.BuyerNo)
 
                             }.Where(x => !string.IsNullOrEmpty(x.Item2));
-                            foreach (var (key, value) in excludeOptionList)
+                            foreach (var (key, value) in extraOptions)
                             {
                                 AddTaskOption(key, value);
                             }

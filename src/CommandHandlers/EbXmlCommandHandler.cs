@@ -98,7 +98,7 @@ public class EbXmlCommandHandler(
             return false;
         }
 
-        var DocumentRdSupported = documentRepository.GetDocumentTypeRdSupported();
+        var rdSupported = documentRepository.GetDocumentTypeRdSupported();
 
         var batchSize = request.BatchSize;
 
@@ -116,7 +116,7 @@ public class EbXmlCommandHandler(
                 .Where(w => w.EtaxNo == request.ETaxNo
                             && w.RdstatusId == null
                             && w.StatusId == (int)DocumentStatuses.MappingTemplateSuccessfully
-                            && DocumentRdSupported.Contains(w.DocumentType)
+                            && rdSupported.Contains(w.DocumentType)
                             && w.DateAutoSendRd == null)
                 .OrderBy(it => it.DateCreated)
                 .ThenBy(it => it.DocumentNo)
@@ -247,7 +247,7 @@ public class EbXmlCommandHandler(
         var skipped = 0;
         // One registration lookup per distinct SellerTaxNo instead of one per document; a null
         // value means no accepted, active registration.
-        var traderStatuses = taskDetails
+        var registeredTraders = taskDetails
             .GroupBy(b => b.SellerTaxNo)
             .ToDictionary(
                 k => k.Key,
@@ -263,7 +263,7 @@ public class EbXmlCommandHandler(
                 // skipped. With no accepted, active registration the prefix is "EMPTY", so any
                 // non-empty ConversationId not starting with that text is skipped as well, and
                 // counted, so that the caller's next batch passes over it.
-                if (!detail.ConversationId?.StartsWith(traderStatuses[detail.SellerTaxNo]?.ProfileCode ?? EMPTY) ??
+                if (!detail.ConversationId?.StartsWith(registeredTraders[detail.SellerTaxNo]?.ProfileCode ?? EMPTY) ??
                     false)
                 {
                     skipped++;
@@ -360,7 +360,7 @@ public class EbXmlCommandHandler(
         //get setting of trader
         var cpaSetting = await cpaSettingService.GetCpaSettingAsync(taskDetail.SellerTaxNo);
 
-        var result = await policy.ExecuteAndCaptureAsync(async g =>
+        var result = await policy.ExecuteAndCaptureAsync(async ct =>
         {
             var docStream = await jobTaskService.GetTaskDetailXmlFileAsync(eTaxNo, documentNo, taskDetail.CompanyCode);
             if (docStream == null)
@@ -412,10 +412,10 @@ public class EbXmlCommandHandler(
                     }
                 };
 
-                using var res = await _httpClient.SendAsync(req, g);
+                using var res = await _httpClient.SendAsync(req, ct);
                 // The response body is read for logging before EnsureSuccessStatusCode, so error
                 // bodies also show up in the trace log.
-                logger.LogTrace("Response from {Url}: {StatusCode} {Message}", url, res.StatusCode, await res.Content.ReadAsStringAsync(g));
+                logger.LogTrace("Response from {Url}: {StatusCode} {Message}", url, res.StatusCode, await res.Content.ReadAsStringAsync(ct));
                 res.EnsureSuccessStatusCode();
             }
         }, cancellationToken);

@@ -74,7 +74,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             // One client serves every retry, and each attempt calls Connect again on it; it is
             // disposed once in finally, so a failed or cancelled attempt has no cleanup of its
             // own.
-            var sftpClient = ConnectSftp(company, product);
+            var sftpClient = CreateSftpClient(company, product);
 
             try
             {
@@ -118,7 +118,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             }
         }
 
-        private static SftpClient ConnectSftp(Company company, Product product)
+        private static SftpClient CreateSftpClient(Company company, Product product)
         {
             var host = EncryptionHelper.Decrypt(product.ExternalSftphost ?? company.ExternalSftphost);
             // Settings on the product take precedence over the company's, one field at a time, so

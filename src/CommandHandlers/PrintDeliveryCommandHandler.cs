@@ -115,10 +115,10 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             // file without its extension, for example "batch01.txt" gives "batch01".
             if (company.EnabledFeatures.HasFlag(EnabledFeatures.SolraBexUpStream))
             {
-                var jobTaskLog = await jobTaskRepository.GetByIdAsync(request.ETaxNo);
-                // jobTaskLog is not null-checked, so a missing job task throws here rather than
+                var jobTask = await jobTaskRepository.GetByIdAsync(request.ETaxNo);
+                // jobTask is not null-checked, so a missing job task throws here rather than
                 // returning false.
-                printCsvDir = Path.Combine(printCsvDir, Path.GetFileNameWithoutExtension(jobTaskLog.DataFileName));
+                printCsvDir = Path.Combine(printCsvDir, Path.GetFileNameWithoutExtension(jobTask.DataFileName));
 
             }
             else if (request.DateCycle != null)

@@ -188,13 +188,13 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
 
         private async Task<bool> SendEmail(ResendRequest resendRequest, string jobOrderNo, List<JobTaskDetail> jobTaskDetails, Product product, Company company)
         {
-            var notDigitalSigned = resendRequest.RefNo;
-            if (string.IsNullOrEmpty(notDigitalSigned) && !string.IsNullOrEmpty(resendRequest.Custom))
+            var documentNo = resendRequest.RefNo;
+            if (string.IsNullOrEmpty(documentNo) && !string.IsNullOrEmpty(resendRequest.Custom))
             {
                 // When RefNo is empty, the value of the first property in the Custom JSON is used
                 // as the document number. This throws if Custom is not a JSON object or if it has
                 // no properties.
-                notDigitalSigned = JObject.Parse(resendRequest.Custom).Properties().First().Value.ToString();
+                documentNo = JObject.Parse(resendRequest.Custom).Properties().First().Value.ToString();
             }
 
             ClearNotification();
@@ -206,7 +206,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             var eDocTaskDetail = mapper.Map<EDocTaskDetailViewModel>(jobTaskDetail);
 
             eDocTaskDetail.AccountNo = resendRequest.Id.ToString();
-            eDocTaskDetail.DocumentNo = notDigitalSigned;
+            eDocTaskDetail.DocumentNo = documentNo;
 
             eDocTaskDetail.FileName = null;
             eDocTaskDetail.EmailAddress1 = resendRequest.DeliveryInfo;

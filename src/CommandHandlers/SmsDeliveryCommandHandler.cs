@@ -118,7 +118,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             }
 
             var result = await RequestValidation(request.ETaxNo, DeliveryType.Sms);
-            if (!result.IsValidateRequest)
+            if (!result.IsValidRequest)
                 return false;
 
             foreach (var jobTaskDetail in jobTaskDetails)
@@ -163,7 +163,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
 
             DeliveryType deliveryType = request.ResendRequestId.HasValue ? DeliveryType.SmsResend : DeliveryType.Sms;
             var result = await RequestValidation(request.ETaxNo, deliveryType);
-            if (!result.IsValidateRequest)
+            if (!result.IsValidRequest)
                 return false;
 
             // Because of the &&, the task quantity is updated only when the send returned true.
@@ -174,11 +174,11 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
         /// <summary>
         /// Stops at the first missing piece of setup (job task, cycle task, company hash key,
         /// product, SMS template, sender) and raises an event naming it. Only a full result has
-        /// IsValidateRequest set to true.
+        /// IsValidRequest set to true.
         /// </summary>
         private async Task<ProcessTaskSmsValidationResult> RequestValidation(string eTaxNo, DeliveryType deliveryType = DeliveryType.Sms)
         {
-            var result = new ProcessTaskSmsValidationResult { IsValidateRequest = false };
+            var result = new ProcessTaskSmsValidationResult { IsValidRequest = false };
 
             var jobTask = jobTaskRepository.GetById(eTaxNo);
             if (jobTask == null)
@@ -251,7 +251,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
 
             return new ProcessTaskSmsValidationResult
             {
-                IsValidateRequest = true,
+                IsValidRequest = true,
                 JobOrderNo = jobTask.JobOrderNo,
                 Company = company,
                 Product = product,
@@ -273,7 +273,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             // Get DocOne pdf file
             DocOneFile docOneFile = await Policy
                 .HandleResult<DocOneFile>(it => it is null)
-                .RetryAsync(1, async (result, time) =>
+                .RetryAsync(1, async (result, retryCount) =>
                 {
                     await Bus.SendCommand(new FixMissingDocOneFileCommand(eTaxNo, jobTaskDetail.DocumentNo));
                 })
@@ -405,11 +405,11 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
         /// <summary>
         /// Any exception from the encrypter becomes null, so callers only test for null.
         /// </summary>
-        private byte[]? TryEncrypt(string docOneFilePath, string newPassword, string ownerPassword)
+        private byte[]? TryEncrypt(string filePath, string newPassword, string ownerPassword)
         {
             try
             {
-                return pdfEncrypter.Encrypt(filePath: docOneFilePath, userPassword: newPassword, ownerPassword: ownerPassword);
+                return pdfEncrypter.Encrypt(filePath: filePath, userPassword: newPassword, ownerPassword: ownerPassword);
             }
             catch
             {
@@ -421,7 +421,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
         {
             var usFormat = CultureInfoHelper.CultureInfoEN;
             var thFormat = CultureInfoHelper.CultureInfoTH;
-            var doconeShortenUrl = await GetShortenKey(data.DateCreated, subDomain, docId, company.CompanyCode, hashKey);
+            var shortenKey = await GetShortenKey(data.DateCreated, subDomain, docId, company.CompanyCode, hashKey);
 
             content.Replace("@AccountNo", data.AccountNo);
 
@@ -487,12 +487,12 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             // The month number has no leading zero, so March gives "3", not "03".
             content.Replace("@Month", data.DateCreated.Month.ToString());
 
-            if (!string.IsNullOrEmpty(doconeShortenUrl))
+            if (!string.IsNullOrEmpty(shortenKey))
             {
                 // "{AccountHash}" gets the bare key, while "@DocumentShortenUri" gets the full
                 // short link.
-                content.Replace("{AccountHash}", doconeShortenUrl);
-                content.Replace("@DocumentShortenUri", $"{AppSettings.GofiveShortenUrl.ShortenUrlEndpoint}/{doconeShortenUrl}");
+                content.Replace("{AccountHash}", shortenKey);
+                content.Replace("@DocumentShortenUri", $"{AppSettings.GofiveShortenUrl.ShortenUrlEndpoint}/{shortenKey}");
             }
 
             return content.ToString();

@@ -101,6 +101,6 @@ public class ProcessTaskDeliveryIntegrationEventHandler : IntegrationEventHandle
     public Task Handle(IntegrationEvents.ProcessTaskRetryEmailDeliveryEvent @event)
     {
         // The retry command takes no data from the event.
-        return mediator.SendCommand(new ProcessTaskRetryEmailDeliveryCommamd());
+        return mediator.SendCommand(new ProcessTaskRetryEmailDeliveryCommand());
     }
 }

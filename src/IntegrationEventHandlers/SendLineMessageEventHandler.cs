@@ -21,7 +21,7 @@ namespace valdaRia.Delivery.Domain.IntegrationEventHandlers
         IEventBus bus,
         IServiceScopeFactory serviceScopeFactory,
         IOptionsSnapshot<Core.Domain.Models.AppSettings> appSettingsOptions,
-        ILineMessageService sendLineMessageEvent,
+        ILineMessageService lineMessageService,
         IShortenUrlService shortenUrlService,
         ICompanyRepository companyRepository,
         ITemplateTokenRepository templateTokenRepository,
@@ -29,7 +29,7 @@ namespace valdaRia.Delivery.Domain.IntegrationEventHandlers
         IJobTaskRequestsRepository jobTaskRequestsRepository)
         : IntegrationEventHandler(bus, serviceScopeFactory), IIntegrationEventHandler<SendLineMessageEvent>
     {
-        private readonly ILineMessageService sendLineMessageService = sendLineMessageEvent;
+        private readonly ILineMessageService lineMessageService = lineMessageService;
         private readonly IJobTaskRequestsRepository jobTaskRequestsRepository = jobTaskRequestsRepository;
         private readonly IShortenUrlService shortenUrlService = shortenUrlService;
         private readonly ICompanyRepository companyRepository = companyRepository;
@@ -102,13 +102,13 @@ namespace valdaRia.Delivery.Domain.IntegrationEventHandlers
                 .Select(it => it.Header.SellerTradeParty.Name)
                 .FirstOrDefault();
 
-            companyCode = @event.DocRequestDelivery.Documents
+            string buyerTaxScheme = @event.DocRequestDelivery.Documents
                .Select(it => it.Header.BuyerTradeParty.TaxIdSchemeId)
                .FirstOrDefault();
 
-            var messagePayload = CreateFlexPushMessageRequest(lineUserId, lineDisplayName, companyName, documentNo, companyCode, documentUri);
+            var messagePayload = CreateFlexPushMessageRequest(lineUserId, lineDisplayName, companyName, documentNo, buyerTaxScheme, documentUri);
 
-            var response = await sendLineMessageService.SendPushMessageAsync(messagePayload, @event.ChannelAccessToken);
+            var response = await lineMessageService.SendPushMessageAsync(messagePayload, @event.ChannelAccessToken);
 
             if (response is SendLineMessageErrorResponse)
             {
@@ -249,11 +249,11 @@ namespace valdaRia.Delivery.Domain.IntegrationEventHandlers
             }
 
             string secureKey = CryptographyExtensions.EncryptString($"{companyCode}{dateCreated.ToString("yyyyMMdd", TKSLibrary.CultureInfoHelper.CultureInfoEN)[2..]}{docId}", hashKey);
-            string docOnePublicUrl = $"{subDomain}-{docId}";
+            string alias = $"{subDomain}-{docId}";
 
             string downloadUrl = AppSettings.CreateValdaRiaDocOneEndpoint(subDomain, secureKey);
 
-            return new Uri(await shortenUrlService.GenerateShortenUrl(downloadUrl, docOnePublicUrl));
+            return new Uri(await shortenUrlService.GenerateShortenUrl(downloadUrl, alias));
         }
     }
 }

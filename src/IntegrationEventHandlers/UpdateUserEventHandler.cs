@@ -64,7 +64,7 @@ public class UpdateUserEventHandler(
 
         if (productsToAdd.Any())
         {
-            IEnumerable<UserAuthorization> products = productsToAdd.Select(product => new UserAuthorization()
+            IEnumerable<UserAuthorization> newAuthorizations = productsToAdd.Select(product => new UserAuthorization()
             {
                 UserId = userData.UserId,
                 ProductCode = product.ProductCode,
@@ -74,7 +74,7 @@ public class UpdateUserEventHandler(
                 CreatedBy = "valdaRia System"
             }).GroupBy(it => new { it.UserId, it.ProductCode }).Select(g => g.First());
 
-            userAuthorizationRepository.AddRange(products);
+            userAuthorizationRepository.AddRange(newAuthorizations);
             await userAuthorizationRepository.SaveChangesAsync();
         }
     }

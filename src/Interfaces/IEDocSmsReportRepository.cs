@@ -14,5 +14,5 @@ public interface IEDocSmsReportRepository : IRepository<EDocSmsreport>, IDisposa
     /// <summary>
     /// Returns the reports that are not yet complete, presumably for status polling.
     /// </summary>
-    Task<List<EDocSmsreport>> GetReportIncomplate();
+    Task<List<EDocSmsreport>> GetReportIncomplete();
 }

@@ -93,7 +93,7 @@ public interface IETaxGoToneService
 
 	Task<bool> UpdateTotalQtyTaskAsync(string jobOrderNo, UpdateTotalQtyTaskDto totalQtyTaskDto);
 
-	Task<EDocSmsreport> UpdateSmsReport(EDocSmsreport smsreports);
+	Task<EDocSmsreport> UpdateSmsReport(EDocSmsreport smsReport);
 
 	/// <summary>
 	/// Returns the distinct issue dates available. Both the date filter and the feature filter are
@@ -125,7 +125,7 @@ public interface IETaxGoToneService
     Task<DataGridDto<List<Certificate>>> DocsignCertificateFilterAsync(CertificateFilterDto filter);
 	Task<List<Certificate>> DocsignCertificatesByStatusAsync(CertificateFilterStatus filterStatus);
 
-	Task<List<EDocDeliveryReport>> FixIssueStatusAsync(DelivertReportFilterDto filter);
+	Task<List<EDocDeliveryReport>> FixIssueStatusAsync(DeliveryReportFilterDto filter);
 
     /// <summary>
     /// Sets the reply-to address on a customer's templates. Elements of the returned list may be

@@ -5,10 +5,10 @@ namespace valdaRia.Delivery.Domain.Interfaces;
 public interface ISmsService
 {
     /// <summary>
-    /// When isValidate is true, the number or message is presumably validated before sending. The
-    /// conversation id links the message to the job.
+    /// When isValidTelNo is false the message is not sent and the attempt is stored as a failed SMS
+    /// report. The conversation id links the message to the job.
     /// </summary>
-    Task<bool> SendMessage(bool isValidate, string jobOrderNo, string documentNo, string conversationId, string telephoneNumber, string senderName, string message);
+    Task<bool> SendMessage(bool isValidTelNo, string jobOrderNo, string documentNo, string conversationId, string telephoneNumber, string senderName, string message);
 
     /// <summary>
     /// Refreshes stored SMS results and returns a count.

@@ -129,7 +129,7 @@ public class ETaxGoToneService(ValdaRiaDbContext db) : IETaxGoToneService
     public Task<List<DocOneFile>> DocFileFilter(SearchDocFileDto searchDocFileDto) => throw new NotSupportedException();
     public Task<EDocResendRequest> InsertEDocResendRequest(EDocResendRequest resendRequest) => throw new NotSupportedException();
     public Task<EDocTask> UpdateEDocTask(EDocTask task) => throw new NotSupportedException();
-    public Task<EDocSmsreport> UpdateSmsReport(EDocSmsreport smsreports) => throw new NotSupportedException();
+    public Task<EDocSmsreport> UpdateSmsReport(EDocSmsreport smsReport) => throw new NotSupportedException();
     public Task<List<DateTime>> GetDocOneFileIssueDate(string companyCode, string productCode, string date = null, EnabledFeatures enabledFeatures = EnabledFeatures.None) => throw new NotSupportedException();
     public Task<List<DocOneFile>> GetFileInfoV2(string companyCode, string productCode, DateTime fileCycle, List<string> fileNames) => throw new NotSupportedException();
     public Task<DocOneRequestDocOneIdResult> DocOneRequestDocOneId(DocOneRequestDocOneIdRequest docOneIdRequest) => throw new NotSupportedException();
@@ -139,6 +139,6 @@ public class ETaxGoToneService(ValdaRiaDbContext db) : IETaxGoToneService
     public Task<Certificate> DocsignCertificatesByCustomerCodeAsync(string customerCode) => throw new NotSupportedException();
     public Task<DataGridDto<List<Certificate>>> DocsignCertificateFilterAsync(CertificateFilterDto filter) => throw new NotSupportedException();
     public Task<List<Certificate>> DocsignCertificatesByStatusAsync(CertificateFilterStatus filterStatus) => throw new NotSupportedException();
-    public Task<List<EDocDeliveryReport>> FixIssueStatusAsync(DelivertReportFilterDto filter) => throw new NotSupportedException();
+    public Task<List<EDocDeliveryReport>> FixIssueStatusAsync(DeliveryReportFilterDto filter) => throw new NotSupportedException();
     public Task<List<Template>> UpdateTemplateReplyToAsync(string customerCode, string replyEmail) => throw new NotSupportedException();
 }

@@ -15,7 +15,7 @@ namespace valdaRia.Delivery.Domain.Services;
 /// </summary>
 public class SmsService(IHttpClientFactory httpClientFactory, IOptionsSnapshot<SmsMktSettings> smsMktOptions, IETaxGoToneService valdaRiaToneService) : ISmsService
 {
-    public async Task<bool> SendMessage(bool isValidate, string jobOrderNo, string documentNo, string conversationId, string telephoneNumber, string senderName, string message)
+    public async Task<bool> SendMessage(bool isValidTelNo, string jobOrderNo, string documentNo, string conversationId, string telephoneNumber, string senderName, string message)
     {
         var report = new EDocSmsreport
         {
@@ -29,7 +29,7 @@ public class SmsService(IHttpClientFactory httpClientFactory, IOptionsSnapshot<S
             SentBy = "valdaRiaSystem",
             SmsContent = message
         };
-        if (isValidate)
+        if (isValidTelNo)
         {
             var settings = smsMktOptions.Value;
             var body = new SmsMktSendMessage { Message = message, Phone = telephoneNumber, Sender = senderName };

@@ -4,7 +4,7 @@ namespace valdaRia.Delivery.Domain.ViewModels;
 
 public class ProcessTaskSmsValidationResult
 {
-    public bool IsValidateRequest { get; set; }
+    public bool IsValidRequest { get; set; }
 
     public string? JobOrderNo { get; set; }
 

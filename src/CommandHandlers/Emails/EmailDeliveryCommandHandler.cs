@@ -33,7 +33,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
          DeliveryCommandHandler,
         IRequestHandler<ProcessTaskScheduleEmailDeliveryCommand, bool>,
         IRequestHandler<ProcessTaskEmailDeliveryCommand, bool>,
-        IRequestHandler<ProcessTaskRetryEmailDeliveryCommamd, bool>
+        IRequestHandler<ProcessTaskRetryEmailDeliveryCommand, bool>
     {
         private readonly IMapper mapper;
         private readonly IJobTaskRepository jobTaskRepository;
@@ -61,7 +61,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
             IJobTaskDetailRepository jobTaskDetailRepository,
             IProductRepository productRepository,
             IMapper mapper,
-            IEDocService eDocTaskService,
+            IEDocService eDocService,
             IEventBus eventBus,
             ICompanyRepository companyRepository,
             IOptionsSnapshot<AppSettings> appSettingsOptions,
@@ -78,7 +78,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
             this.jobTaskDetailRepository = jobTaskDetailRepository;
             this.productRepository = productRepository;
             this.mapper = mapper;
-            this.eDocService = eDocTaskService;
+            this.eDocService = eDocService;
             this.eventBus = eventBus;
             this.companyRepository = companyRepository;
             this.appSettingsOptions = appSettingsOptions;
@@ -113,7 +113,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
             }
 
             var result = await RequestValidation(request.ETaxNo);
-            if (!result.IsValidateRequest)
+            if (!result.IsValidRequest)
             {
                 return false;
             }
@@ -200,7 +200,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
             jobTaskDetail.SetDeliveryMethod(DocumentDeliveryMethods.Email);
             jobTaskDetailRepository.Update(jobTaskDetail);
             var result = await RequestValidation(request.ETaxNo, request.DocumentNo);
-            if (!result.IsValidateRequest)
+            if (!result.IsValidRequest)
             {
                 return false;
             }
@@ -221,12 +221,12 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
         }
 
         /// <summary>
-        /// Returns a result with IsValidateRequest false on every failure path, and a StoredEvent
+        /// Returns a result with IsValidRequest false on every failure path, and a StoredEvent
         /// is raised for each one. A documentNo marks a single-document request.
         /// </summary>
         private async Task<ProcessTaskEmailValidationResult> RequestValidation(string eTaxNo, string documentNo = null)
         {
-            var result = new ProcessTaskEmailValidationResult { IsValidateRequest = false };
+            var result = new ProcessTaskEmailValidationResult { IsValidRequest = false };
 
             var jobTask = await jobTaskRepository.GetByIdAsync(eTaxNo);
             if (jobTask == null)
@@ -292,7 +292,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
             // whenever this is false.
             return new ProcessTaskEmailValidationResult
             {
-                IsValidateRequest = true,
+                IsValidRequest = true,
                 JobOrderNo = eDocTask.JobOrderNo,
                 Company = company,
                 Product = product,
@@ -361,8 +361,8 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
                 return isSuccess;
             }
 
-            var emailAdress = jobTaskDetail.EmailAddress1.ToLower().Split(",").Distinct().ToArray() ?? Array.Empty<string>();
-            foreach (var email in emailAdress)
+            var emailAddresses = jobTaskDetail.EmailAddress1.ToLower().Split(",").Distinct().ToArray() ?? Array.Empty<string>();
+            foreach (var email in emailAddresses)
             {
                 if (string.IsNullOrEmpty(email))
                 {
@@ -456,7 +456,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
                 "Delivery.Email", EventTypes.ClientError, "No email template configured", eTaxNo));
         }
 
-        public async Task<bool> Handle(ProcessTaskRetryEmailDeliveryCommamd request, CancellationToken cancellationToken)
+        public async Task<bool> Handle(ProcessTaskRetryEmailDeliveryCommand request, CancellationToken cancellationToken)
         {
             // ใช้ DateTime ธรรมดา (เพราะสิ่งนี้รันทุกชั่วโมง)
             DateTime startDate = ZonedDateTimeHelper.Now.AddDays(-30);
@@ -484,9 +484,9 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
 
                     while (hasMoreData && !cancellationToken.IsCancellationRequested)
                     {
-                        var documentToRetry = await emailRepo.GetEmailDeliveriesToRetryAsync(batchSize, startDate, jobStartTime);
+                        var reportsToRetry = await emailRepo.GetEmailDeliveriesToRetryAsync(batchSize, startDate, jobStartTime);
 
-                        if (documentToRetry == null || documentToRetry.Count == 0)
+                        if (reportsToRetry == null || reportsToRetry.Count == 0)
                         {
                             // An empty or null batch ends this round only; the outer loop still
                             // counts the round and waits before the next one.
@@ -494,7 +494,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
                             break;
                         }
 
-                        foreach (var doc in documentToRetry)
+                        foreach (var doc in reportsToRetry)
                         {
                             try
                             {
@@ -511,7 +511,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
                         // [Key Optimization] Check return count
                         // If returned fewer than batchSize, it means we reached the end of the queue.
                         // No need to run another query.
-                        if (documentToRetry.Count < batchSize)
+                        if (reportsToRetry.Count < batchSize)
                         {
                             hasMoreData = false;
                         }

@@ -15,8 +15,7 @@ namespace valdaRia.Delivery.Domain.Commands.Sms
         {
             // Validation builds a fresh validator on each call and returns only the flag; unlike
             // the other commands, ValidationResult is left unset here.
-            SendAllJobDeatailValidation validation = new SendAllJobDeatailValidation();
-            return validation.Validate(Command).IsValid;
+            return new SendAllJobDetailValidation().Validate(Command).IsValid;
         }
     }
 }

@@ -9,12 +9,12 @@ namespace valdaRia.Core.Domain.Commands
     /// </summary>
     public class AddEmailDeliveryReportCommand : Command
     {
-        public AddEmailDeliveryReportCommand(string eTaxNo, string documentNo, string email, bool isValid, string rejectReason = null, string jobOrderNo = null, int? resendRequestId = null)
+        public AddEmailDeliveryReportCommand(string eTaxNo, string documentNo, string email, bool isValidEmail, string rejectReason = null, string jobOrderNo = null, int? resendRequestId = null)
         {
             ETaxNo = eTaxNo;
             DocumentNo = documentNo;
             Email = email;
-            IsValidEmail = isValid;
+            IsValidEmail = isValidEmail;
             RejectReason = rejectReason;
             JobOrderNo = jobOrderNo;
             ResendRequestId = resendRequestId;

@@ -15,7 +15,7 @@ namespace valdaRia.Core.Domain.Commands
 
         public override bool IsValid()
         {
-            ValidationResult = new SendAllJobDeatailValidation().Validate(Command);
+            ValidationResult = new SendAllJobDetailValidation().Validate(Command);
             return ValidationResult.IsValid;
         }
     }

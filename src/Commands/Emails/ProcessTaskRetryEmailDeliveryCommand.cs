@@ -2,9 +2,9 @@ using valdaRia.Domain.Core.Commands;
 
 namespace valdaRia.Delivery.Domain.Commands.Emails
 {
-    public class ProcessTaskRetryEmailDeliveryCommamd : Command
+    public class ProcessTaskRetryEmailDeliveryCommand : Command
     {
-        public ProcessTaskRetryEmailDeliveryCommamd()
+        public ProcessTaskRetryEmailDeliveryCommand()
         {
         }
 

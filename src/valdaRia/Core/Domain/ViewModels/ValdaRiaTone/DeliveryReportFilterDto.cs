@@ -1,6 +1,6 @@
 namespace valdaRia.Core.Domain.ViewModels.ValdaRiaTone
 {
-    public class DelivertReportFilterDto
+    public class DeliveryReportFilterDto
     {
     }
 }
