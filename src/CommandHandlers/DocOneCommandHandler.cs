@@ -71,7 +71,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             // Parameters holds the full id list; for "SingleDownload", Ref holds only the first
             // id.
             string parameters = JsonConvertNoNull.SerializeObject(request.DocIds);
-            if (request.Method == "SingleDownload")
+            if (request.Method == DocOne.Method.SingleDownload)
             {
                 // If the list is empty, FirstOrDefault gives 0 and the reference becomes "0".
                 var reference_doc_id = request.DocIds.FirstOrDefault();
@@ -130,7 +130,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
 
             string reference = null;
             string parameters = JsonConvertNoNull.SerializeObject(request.DocIds);
-            if (request.Method == "SingleDownload")
+            if (request.Method == DocOne.Method.SingleDownload)
             {
                 var reference_doc_id = request.DocIds.FirstOrDefault();
                 reference = reference_doc_id.ToString();
@@ -150,7 +150,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                 ApiKey = docOneApisKey.ApiKey,
                 DateAccessed = ZonedDateTime.ZonedDateTimeHelper.Now,
                 IpAddress = request.IpAddress,
-                Method = "GetPdfFile",
+                Method = DocOne.Method.GetPdfFile,
                 Ref = reference,
                 Parameters = parameters,
                 Remark = "200 Ok",

@@ -105,12 +105,12 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                             CreatedBy = "valdaRiaSystem",
                             CreatedByUsername = "realtime.sender@mailer.example",
                             DateCreated = ZonedDateTime.ZonedDateTimeHelper.Now,
-                            StatusId = request.Type.HasFlag(Models.Constants.DeliveryType.Email) ? 131 : 300,
+                            StatusId = request.Type.HasFlag(Models.Constants.DeliveryType.Email) ? Models.Constants.StatusConstants.EDocTask.ProcessingEmail : Models.Constants.StatusConstants.EDocTask.ProcessingSms,
                             TemplateId = 0,
                             IsCompleted = false,
                             IseTax = true,
-                            TaskName = "valdaRia realtime delivery",
-                            TaskTypeId = request.Type.HasFlag(Models.Constants.DeliveryType.Email) ? 7104 : 7105,
+                            TaskName = Models.Constants.DeliveryConstants.JobName,
+                            TaskTypeId = request.Type.HasFlag(Models.Constants.DeliveryType.Email) ? Models.Constants.DeliveryConstants.TaskTypeEmailId : Models.Constants.DeliveryConstants.TaskTypeSmsId,
                             TotalEmailQty = 0,
                             TotalQty = 0
                         };
@@ -226,7 +226,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                             // If neither flag is set, no status is assigned here.
                             if (request.Type.HasFlag(Models.Constants.DeliveryType.Email))
                             {
-                                eDocTaskDetail.StatusId = 131;
+                                eDocTaskDetail.StatusId = Models.Constants.StatusConstants.EDocTask.ProcessingEmail;
                                 var length = valdaRiaTone.EmailAddress1.Split(",").Length;
 
                                 // A comma-separated list of several recipients moves to an
@@ -244,7 +244,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                             }
                             else if (request.Type.HasFlag(Models.Constants.DeliveryType.Sms))
                             {
-                                eDocTaskDetail.StatusId = 300;
+                                eDocTaskDetail.StatusId = Models.Constants.StatusConstants.EDocTask.ProcessingSms;
 
                                 var length = valdaRiaTone.TelephoneNumber.Split(",").Length;
 
@@ -424,7 +424,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             // The increment always adds to TotalQty. It adds to TotalEmailQty only when Type is
             // exactly "Email", and the comparison is case-sensitive.
             updateQtyDto.TotalQty = request.IncrementalQty;
-            if (request.Type.Equals("Email"))
+            if (request.Type.Equals(Models.Constants.DeliveryConstants.Email))
             {
                 updateQtyDto.TotalEmailQty = request.IncrementalQty;
             }

@@ -48,21 +48,21 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             var jobTaskDetail = await jobTaskDetailRepository.GetByKey(request.ETaxNo, request.DocumentNo);
             if (jobTaskDetail == null)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.ExternalSftp", EventTypes.ERROR, "JobTaskDetail not found", request.ETaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeExternalSftp, EventTypes.ERROR, "JobTaskDetail not found", request.ETaxNo));
                 return false;
             }
 
             var company = await companyRepository.GetByCompanyCode(jobTaskDetail.CompanyCode);
             if (company == null)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.ExternalSftp", EventTypes.ERROR, "Company not found", request.ETaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeExternalSftp, EventTypes.ERROR, "Company not found", request.ETaxNo));
                 return false;
             }
 
             var product = await productRepository.GetProductDetailByCompany(jobTaskDetail.ProductCode, jobTaskDetail.CompanyCode, jobTaskDetail.TemplateNo);
             if (product == null)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.ExternalSftp", EventTypes.ERROR, "Product not found", request.ETaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeExternalSftp, EventTypes.ERROR, "Product not found", request.ETaxNo));
                 return false;
             }
 
@@ -83,7 +83,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                     sftpClient.Connect();
                     if (!sftpClient.IsConnected)
                     {
-                        await Bus.RaiseEvent(new StoredEvent("Delivery.ExternalSftp", EventTypes.ERROR, "sFTP Client connect fail", request.ETaxNo));
+                        await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeExternalSftp, EventTypes.ERROR, "sFTP Client connect fail", request.ETaxNo));
                         return false;
                     }
 
@@ -109,7 +109,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             catch (Exception ex)
             {
                 ex.ToExceptionless().Submit();
-                await Bus.RaiseEvent(new StoredEvent("Delivery.ExternalSftp", EventTypes.ERROR, ex.Message, request.ETaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeExternalSftp, EventTypes.ERROR, ex.Message, request.ETaxNo));
                 return false;
             }
             finally

@@ -60,7 +60,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
 
             if (jobTaskDetail == null)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.Print", EventTypes.ERROR, "No task detail to send", request.ETaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypePrint, EventTypes.ERROR, "No task detail to send", request.ETaxNo));
                 return false;
             }
 
@@ -68,7 +68,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             var product = await productRepository.GetCompanyProductByKey(jobTaskDetail.CompanyCode, jobTaskDetail.ProductCode, jobTaskDetail.TemplateNo);
             if (product == null)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.Print", EventTypes.ERROR, "No product", request.ETaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypePrint, EventTypes.ERROR, "No product", request.ETaxNo));
                 return false;
             }
 
@@ -76,7 +76,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             var company = await companyRepository.GetByCompanyCode(jobTaskDetail.CompanyCode);
             if (company == null)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.Print", EventTypes.ERROR, "No company", request.ETaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypePrint, EventTypes.ERROR, "No company", request.ETaxNo));
                 return false;
             }
 

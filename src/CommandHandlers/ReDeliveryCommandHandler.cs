@@ -115,7 +115,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                 // stops the resend.
                 if (!await eDocService.CreateTaskByCustomerProductCycle(companyCode, productCode, templateNo, today, DeliveryType.EmailResend))
                 {
-                    await Bus.RaiseEvent(new StoredEvent("Delivery.Resend", EventTypes.Error, "eDocTask create fail", request.ResendRequestId));
+                    await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeResend, EventTypes.Error, "eDocTask create fail", request.ResendRequestId));
                     return false;
                 }
 
@@ -124,7 +124,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
 
                 if (eDocTask == null)
                 {
-                    await Bus.RaiseEvent(new StoredEvent("Delivery.Resend", EventTypes.Error, "Get eDocTask fail", request.ResendRequestId));
+                    await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeResend, EventTypes.Error, "Get eDocTask fail", request.ResendRequestId));
                     return false;
                 }
 
@@ -132,7 +132,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                 // value.
                 if (product?.EmailTemplateId == null)
                 {
-                    await Bus.RaiseEvent(new StoredEvent("Delivery.Resend", EventTypes.Error, "No email template configured", request.ResendRequestId));
+                    await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeResend, EventTypes.Error, "No email template configured", request.ResendRequestId));
                     return false;
                 }
 
@@ -140,7 +140,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
 
                 if (template == null)
                 {
-                    await Bus.RaiseEvent(new StoredEvent("Delivery.Resend", EventTypes.Error, "Get email template fail", request.ResendRequestId));
+                    await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeResend, EventTypes.Error, "Get email template fail", request.ResendRequestId));
                     return false;
                 }
 

@@ -113,7 +113,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             var jobTaskDetails = await jobTaskDetailRepository.GetForSendSmsByTaskNo(request.ETaxNo);
             if (!jobTaskDetails.Any())
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.Sms", EventTypes.Info, "No task detail to send", request.ETaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeSms, EventTypes.Info, "No task detail to send", request.ETaxNo));
                 return false;
             }
 
@@ -145,7 +145,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             var jobTaskDetail = await jobTaskDetailRepository.GetByKey(request.ETaxNo, request.DocumentNo);
             if (jobTaskDetail == null)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.Sms", EventTypes.Info, "No task detail to send", request.ETaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeSms, EventTypes.Info, "No task detail to send", request.ETaxNo));
                 return false;
             }
 
@@ -183,7 +183,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             var jobTask = jobTaskRepository.GetById(eTaxNo);
             if (jobTask == null)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.Sms", EventTypes.Info, "JobTask not found", eTaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeSms, EventTypes.Info, "JobTask not found", eTaxNo));
                 return result;
             }
 
@@ -195,14 +195,14 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             var createTask = await eDocService.CreateTaskByCustomerProductCycle(jobTask.CompanyCode, jobTask.ProductCode, jobTask.TemplateNo, cycle, deliveryType);
             if (!createTask)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.Sms", EventTypes.Error, "eDocTask create fail", eTaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeSms, EventTypes.Error, "eDocTask create fail", eTaxNo));
                 return result;
             }
 
             var eDocTask = await eDocService.GetTaskByCustomerProductCycle(jobTask.CompanyCode, jobTask.ProductCode, jobTask.TemplateNo, cycle, deliveryType);
             if (eDocTask == null)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.Sms", EventTypes.Error, "Get eDocTask fail", eTaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeSms, EventTypes.Error, "Get eDocTask fail", eTaxNo));
                 return result;
             }
 
@@ -211,38 +211,38 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             // needed later to build the document link.
             if (company?.HashKey == null)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.Sms", EventTypes.Error, "No hash key configured", eTaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeSms, EventTypes.Error, "No hash key configured", eTaxNo));
                 return result;
             }
 
             var product = await productRepository.GetCompanyProductByKey(jobTask.CompanyCode, jobTask.ProductCode, jobTask.TemplateNo);
             if (product == null)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.Sms", EventTypes.Error, "Product Not found", eTaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeSms, EventTypes.Error, "Product Not found", eTaxNo));
                 return result;
             }
             if (!product.SmstemplateId.HasValue)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.Sms", EventTypes.Error, "No sms template configured", eTaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeSms, EventTypes.Error, "No sms template configured", eTaxNo));
                 return result;
             }
 
             var smsTemplate = await valdaRiaToneService.GetTemplateSms(jobTask.CompanyCode, product.SmstemplateId.Value);
             if (smsTemplate == null)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.Sms", EventTypes.Error, "Get sms template fail", eTaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeSms, EventTypes.Error, "Get sms template fail", eTaxNo));
                 return result;
             }
             if (!product.SmsSenderId.HasValue)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.Sms", EventTypes.Error, "No sms sender configured", eTaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeSms, EventTypes.Error, "No sms sender configured", eTaxNo));
                 return result;
             }
 
             var smsSender = await valdaRiaToneService.GetSmsSenderName(jobTask.CompanyCode, product.SmsSenderId.Value);
             if (smsSender == null)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.Sms", EventTypes.Error, "Get sms sender fail", eTaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeSms, EventTypes.Error, "Get sms sender fail", eTaxNo));
                 return result;
             }
 
@@ -281,7 +281,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
 
             if (docOneFile is null)
             {
-                await Bus.RaiseEvent(new StoredEvent("Delivery.Sms", EventTypes.Error, "Get DocOne file fail", eTaxNo));
+                await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeSms, EventTypes.Error, "Get DocOne file fail", eTaxNo));
                 return false;
             }
 

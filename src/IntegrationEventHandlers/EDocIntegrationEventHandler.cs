@@ -88,7 +88,7 @@ public class EDocIntegrationEventHandler : IntegrationEventHandler,
         Console.WriteLine($"[CORE] All files for JobOrderNo: {@event.JobOrderNo}, AccountNo: {@event.AccountNo}, DocumentNo: {@event.DocumentNo} are ready. Updating status to ReadyToSend.");
         // This runs whether or not every file turned up during the wait.
         await mediator.SendCommand(new UpdateEDocTaskDetailStatusCommand(@event.JobOrderNo, @event.AccountNo, @event.DocumentNo,
-                                   134));
+                                   Models.Constants.StatusConstants.EDocTask.ReadyToSend));
     }
 
     public async Task Handle(CopyFileForEDocIntegrationEvent @event)

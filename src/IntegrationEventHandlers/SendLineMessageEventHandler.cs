@@ -119,7 +119,7 @@ namespace valdaRia.Delivery.Domain.IntegrationEventHandlers
                    .Submit();
             }
 
-            jobTaskRequest.StatusId = 9999;
+            jobTaskRequest.StatusId = Models.Constants.StatusConstants.Completed;
             jobTaskRequest.ETaxNo = @event.ETaxNo;
             jobTaskRequest.DocumentNo = documentNo;
             jobTaskRequest.DocumentUri = documentUri;

@@ -13,9 +13,6 @@ namespace valdaRia.Delivery.Domain.Services;
 /// </summary>
 public class EDocService(IMediatorHandler bus, IETaxGoToneService valdaRiaToneService, ValdaRiaDbContext db) : IEDocService
 {
-    private const int EmailTaskTypeId = 7104;
-    private const int SmsTaskTypeId = 7105;
-
     public Task<bool> CreateTaskByCustomerProductCycle(string customerCode, string productCode, string templateNo, DateTime cycle, DeliveryType type) =>
         bus.SendCommand(new CreateEDocTaskCommand(customerCode, productCode, templateNo, cycle, type));
 
@@ -35,7 +32,7 @@ public class EDocService(IMediatorHandler bus, IETaxGoToneService valdaRiaToneSe
     public async Task<bool> IsMatchTaskTypeId(string jobOrderNo, DeliveryType type)
     {
         var task = await valdaRiaToneService.EDocTaskGetByJobOrderNo(jobOrderNo);
-        return task?.TaskTypeId == (type.HasFlag(DeliveryType.Email) ? EmailTaskTypeId : SmsTaskTypeId);
+        return task?.TaskTypeId == (type.HasFlag(DeliveryType.Email) ? DeliveryConstants.TaskTypeEmailId : DeliveryConstants.TaskTypeSmsId);
     }
 
     public Task<int> RequestResend(string eTaxNo, string documentNo, EDocResendRequestViewModel model, ISystemUser systemUser) => throw new NotSupportedException();

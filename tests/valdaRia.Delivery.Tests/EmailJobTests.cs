@@ -116,7 +116,7 @@ public class EmailJobTests
         await host.PublishAsync(new ProcessTaskEmailDeliveryIntegrationEvent("E1"));
 
         var rows = groupByInvoiceNo ? 2 : 3;
-        Assert.True(await ServiceHost.WaitUntil(() => host.Query(db => db.EDocTaskDetails.Count(d => d.StatusId == 134) == rows && db.EDocTasks.Single().TotalQty == 3)));
+        Assert.True(await ServiceHost.WaitUntil(() => host.Query(db => db.EDocTaskDetails.Count(d => d.StatusId == StatusConstants.EDocTask.ReadyToSend) == rows && db.EDocTasks.Single().TotalQty == 3)));
         Assert.Equal(3, host.Query(db => db.EmailDeliveryReports.Count()));
         var jobOrderNo = host.Query(db => db.JobTasks.Single().JobOrderNo);
         var files = Directory.GetFiles(Path.Combine(host.Root, "edoc", jobOrderNo)).Select(Path.GetFileName).Order().ToArray();
@@ -226,7 +226,7 @@ public class EmailJobTests
     }
 
     private static void SeedEDocDetail(ServiceHost host) =>
-        host.Seed(new EDocTask { JobOrderNo = "JO1", CustomerCode = "C1", ProductCode = "P1", CreatedBy = "t", CreatedByUsername = "t" }, new EDocTaskDetail { JobOrderNo = "JO1", AccountNo = "B1", DocumentNo = "CONV1", AccountName = "Buyer", StatusId = 131 });
+        host.Seed(new EDocTask { JobOrderNo = "JO1", CustomerCode = "C1", ProductCode = "P1", CreatedBy = "t", CreatedByUsername = "t" }, new EDocTaskDetail { JobOrderNo = "JO1", AccountNo = "B1", DocumentNo = "CONV1", AccountName = "Buyer", StatusId = StatusConstants.EDocTask.ProcessingEmail });
 
     [Fact]
     public async Task CopyFileForEDoc_with_a_password_writes_an_encrypted_copy_and_marks_the_detail_ready()
@@ -238,7 +238,7 @@ public class EmailJobTests
 
         await host.PublishAsync(new CopyFileForEDocIntegrationEvent("JO1", "B1", "CONV1", "E1", "D1", source, "CONV1.pdf", true, "pw"));
 
-        Assert.True(await ServiceHost.WaitUntil(() => host.Query(db => db.EDocTaskDetails.Single().StatusId) == 134));
+        Assert.True(await ServiceHost.WaitUntil(() => host.Query(db => db.EDocTaskDetails.Single().StatusId) == StatusConstants.EDocTask.ReadyToSend));
         Assert.Contains("/Encrypt", File.ReadAllText(Path.Combine(host.Root, "edoc", "JO1", "CONV1.pdf")));
     }
 
@@ -251,7 +251,7 @@ public class EmailJobTests
 
         await host.PublishAsync(new FileForEDocCopiedIntegrationEvent("JO1", "B1", "CONV1", "E1", "D1", "CONV1.pdf"));
 
-        Assert.True(await ServiceHost.WaitUntil(() => host.Query(db => db.EDocTaskDetails.Single().StatusId) == 134));
+        Assert.True(await ServiceHost.WaitUntil(() => host.Query(db => db.EDocTaskDetails.Single().StatusId) == StatusConstants.EDocTask.ReadyToSend));
     }
 
     [Fact]
@@ -270,10 +270,10 @@ public class EmailJobTests
         var bus = Bus(scope);
 
         Assert.True(await bus.SendCommand(new CreateEDocTaskCommand("C1", "P1", "T1", Now.Date, DeliveryType.Email)));
-        var jobOrderNo = host.Query(db => db.EDocTasks.Single(t => t.TaskTypeId == 7104).JobOrderNo);
+        var jobOrderNo = host.Query(db => db.EDocTasks.Single(t => t.TaskTypeId == DeliveryConstants.TaskTypeEmailId).JobOrderNo);
         Assert.True(await bus.SendCommand(new AddEDocTaskDetailCommand(jobOrderNo, 7, DeliveryType.Email, [detail], "R1", "C1")));
         Assert.True(await bus.SendCommand(new UpdateEDocTaskQtyCommand(jobOrderNo, 2, "Email")));
-        Assert.True(await bus.SendCommand(new UpdateEDocTaskDetailStatusCommand(jobOrderNo, "B1", "CONV1", 134)));
+        Assert.True(await bus.SendCommand(new UpdateEDocTaskDetailStatusCommand(jobOrderNo, "B1", "CONV1", StatusConstants.EDocTask.ReadyToSend)));
 
         Assert.Equal("2 2", host.Query(db => db.EDocTasks.Select(t => t.TotalQty + " " + t.TotalEmailQty).Single()));
         // Several addresses move to an option; attachments are named by their option number.

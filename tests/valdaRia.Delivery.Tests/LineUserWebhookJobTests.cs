@@ -7,6 +7,7 @@ using valdaRia.Delivery.Domain.Events;
 using valdaRia.Delivery.Domain.IntegrationEventHandlers;
 using valdaRia.Delivery.Domain.IntegrationEvents;
 using valdaRia.Delivery.Domain.Interfaces;
+using valdaRia.Delivery.Domain.Models.Constants;
 using valdaRia.Delivery.Domain.ViewModels;
 using valdaRia.Delivery.Domain.ViewModels.LineMessaging;
 using valdaRia.Domain.Core.Enums;
@@ -63,7 +64,7 @@ public class LineUserWebhookJobTests
 
         await host.PublishAsync(LineEvent(id.ToString()));
 
-        Assert.True(await ServiceHost.WaitUntil(() => host.Query(db => db.JobTaskRequests.Find(id).StatusId) == 9999));
+        Assert.True(await ServiceHost.WaitUntil(() => host.Query(db => db.JobTaskRequests.Find(id).StatusId) == StatusConstants.Completed));
         var request = host.Query(db => db.JobTaskRequests.Find(id));
         Assert.Equal(("E1", "D1"), (request.ETaxNo, request.DocumentNo));
         var pushed = JObject.Parse(File.ReadAllText(Directory.GetFiles(Path.Combine(host.Root, "gateways", "line")).Single()));

@@ -36,7 +36,7 @@ public class RdTransferJobTests
         return new JobTaskDetail
         {
             EtaxNo = "E1", DocumentNo = documentNo, CompanyCode = "C01", ProductCode = "P1", TemplateNo = "T1",
-            DocumentType = documentType, SellerTaxNo = seller, ConversationId = conversationId, StatusId = 1, Xmlpath = xml,
+            DocumentType = documentType, SellerTaxNo = seller, ConversationId = conversationId, StatusId = (int)DocumentStatuses.MappingTemplateSuccessfully, Xmlpath = xml,
             DateDocument = new DateTime(2024, 1, 15), DateCreated = new DateTime(2024, 1, 15, 10, 0, 0)
         };
     }

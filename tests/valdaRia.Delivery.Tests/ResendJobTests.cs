@@ -8,6 +8,7 @@ using valdaRia.Core.Domain.Models.Enums;
 using valdaRia.Delivery.Domain.Commands.Delivery;
 using valdaRia.Delivery.Domain.Events;
 using valdaRia.Delivery.Domain.IntegrationEvents;
+using valdaRia.Delivery.Domain.Models.Constants;
 using valdaRia.Delivery.Domain.Models.TOne;
 using valdaRia.Domain.Core.Bus;
 using valdaRia.Domain.Core.Models;
@@ -67,7 +68,7 @@ public class ResendJobTests
 
         await host.PublishAsync(Request(DeliveryMethod.Email, "buyer@mail.example"));
 
-        Assert.True(await ServiceHost.WaitUntil(() => host.Query(db => db.EDocTaskDetails.Single().StatusId) == 134));
+        Assert.True(await ServiceHost.WaitUntil(() => host.Query(db => db.EDocTaskDetails.Single().StatusId) == StatusConstants.EDocTask.ReadyToSend));
         var detail = host.Query(db => db.EDocTaskDetails.Single());
         Assert.Equal(("7", "REF-7", "buyer@mail.example"), (detail.AccountNo, detail.DocumentNo, detail.EmailAddress1));
         Assert.Equal("D1.pdf", detail.FileName);

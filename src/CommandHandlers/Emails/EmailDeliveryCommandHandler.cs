@@ -105,7 +105,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
             if (!jobTaskDetails.Any())
             {
                 await Bus.RaiseEvent(new StoredEvent(
-                    "Delivery.Email", EventTypes.Info, "No task detail to send", request.ETaxNo));
+                    Constants.EventMessageTypeEmail, EventTypes.Info, "No task detail to send", request.ETaxNo));
 
                 // An empty task is not an error: it returns true and skips validation and the
                 // quantity update.
@@ -179,7 +179,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
             if (jobTaskDetail == null)
             {
                 await Bus.RaiseEvent(new StoredEvent(
-                    "Delivery.Email", EventTypes.Info, "No task detail to send", request.ETaxNo));
+                    Constants.EventMessageTypeEmail, EventTypes.Info, "No task detail to send", request.ETaxNo));
 
                 // Unlike the batch handler, a missing detail here returns false.
                 return false;
@@ -232,7 +232,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
             if (jobTask == null)
             {
                 await Bus.RaiseEvent(new StoredEvent(
-                    "Delivery.Email", EventTypes.Info, "JobTask not found", eTaxNo));
+                    Constants.EventMessageTypeEmail, EventTypes.Info, "JobTask not found", eTaxNo));
                 return result;
             }
 
@@ -241,7 +241,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
             if (jobTask.JobOrderNo is not null && jobTask.CountFile == 1 && documentNo == null)
             {
                 await Bus.RaiseEvent(new StoredEvent(
-                    "Delivery.Email", EventTypes.Info, "JobTask already processed", eTaxNo));
+                    Constants.EventMessageTypeEmail, EventTypes.Info, "JobTask already processed", eTaxNo));
                 return result;
             }
 
@@ -255,7 +255,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
                 if (!await eDocService.CreateTaskByCustomerProductCycle(jobTask.CompanyCode, jobTask.ProductCode, jobTask.TemplateNo, cycle, Models.Constants.DeliveryType.Email))
                 {
                     await Bus.RaiseEvent(new StoredEvent(
-                        "Delivery.Email", EventTypes.ClientError, "eDocTask create fail", eTaxNo));
+                        Constants.EventMessageTypeEmail, EventTypes.ClientError, "eDocTask create fail", eTaxNo));
                     return result;
                 }
             }
@@ -264,7 +264,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
             if (eDocTask == null)
             {
                 await Bus.RaiseEvent(new StoredEvent(
-                    "Delivery.Email", EventTypes.ClientError, "Get eDocTask fail", eTaxNo));
+                    Constants.EventMessageTypeEmail, EventTypes.ClientError, "Get eDocTask fail", eTaxNo));
                 return result;
             }
 
@@ -453,7 +453,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
         private async Task RaiseNoTemplateConfiguredEvent(string eTaxNo)
         {
             await Bus.RaiseEvent(new StoredEvent(
-                "Delivery.Email", EventTypes.ClientError, "No email template configured", eTaxNo));
+                Constants.EventMessageTypeEmail, EventTypes.ClientError, "No email template configured", eTaxNo));
         }
 
         public async Task<bool> Handle(ProcessTaskRetryEmailDeliveryCommand request, CancellationToken cancellationToken)
