@@ -74,8 +74,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             if (request.Method == DocOne.Method.SingleDownload)
             {
                 // If the list is empty, FirstOrDefault gives 0 and the reference becomes "0".
-                var reference_doc_id = request.DocIds.FirstOrDefault();
-                reference = reference_doc_id.ToString();
+                reference = request.DocIds.FirstOrDefault().ToString();
             }
 
             var docOneApisKey = await valdaRiaToneService.GetApiKeyByCustomerCode(request.CompanyCode);
@@ -132,8 +131,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             string parameters = JsonConvertNoNull.SerializeObject(request.DocIds);
             if (request.Method == DocOne.Method.SingleDownload)
             {
-                var reference_doc_id = request.DocIds.FirstOrDefault();
-                reference = reference_doc_id.ToString();
+                reference = request.DocIds.FirstOrDefault().ToString();
             }
 
             var docOneApisKey = await valdaRiaToneService.GetApiKeyByCustomerCode(request.CompanyCode);

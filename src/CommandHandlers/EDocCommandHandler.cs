@@ -57,14 +57,14 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             if (!request.IsValid())
             {
                 NotifyValidationErrors(request);
-                return await Task.FromResult(false);
+                return false;
             }
             EDocTask task = null;
             // A result of false and any exception both lead to a retry, up to 6 retries after the
             // first attempt. Each wait is a random number of milliseconds from MinDelayTime
             // (inclusive) to MaxDelayTime (exclusive), defaulting to 1000 to 30000 ms. GetInt32
             // throws when the minimum is not below the maximum.
-            var result = await Policy
+            return await Policy
                 .HandleResult<bool>(r => r == false)
                 .Or<Exception>()
                 .WaitAndRetryAsync(
@@ -129,15 +129,13 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                         return false;
                     }
                 }, cancellationToken);
-
-            return result;
         }
         public async Task<bool> Handle(AddEDocTaskDetailCommand request, CancellationToken cancellationToken)
         {
             if (!request.IsValid())
             {
                 NotifyValidationErrors(request);
-                return await Task.FromResult(false);
+                return false;
             }
             try
             {
@@ -169,7 +167,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                 // Retries cover SQL errors with number -2, cancelled tasks and a false result, up
                 // to 3 retries. The wait is the square of the retry number in seconds: 1 s, 4 s, 9
                 // s. Any other exception is not retried and reaches the catch blocks below.
-                var eDocTaskDetailResult = await Policy
+                return await Policy
                     .Handle<SqlException>(ex => ex.Number == -2)
                     .OrResult<bool>(result => result == false)
                     .Or<TaskCanceledException>()
@@ -199,8 +197,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                             // A detail is identified by job order number, account number and
                             // document number. Rows that already exist are skipped, which makes
                             // retries and repeated requests add nothing twice.
-                            var isExistTaskDetail = await valdaRiaToneService.DocTaskAnyDetail(eDocTaskDetail.JobOrderNo, eDocTaskDetail.AccountNo, eDocTaskDetail.DocumentNo);
-                            if (isExistTaskDetail)
+                            if (await valdaRiaToneService.DocTaskAnyDetail(eDocTaskDetail.JobOrderNo, eDocTaskDetail.AccountNo, eDocTaskDetail.DocumentNo))
                             {
                                 skipCount++;
                                 continue;
@@ -380,7 +377,6 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                         }
                         return false;
                     }, cancellationToken: cancellationToken);
-                return eDocTaskDetailResult;
             }
             catch (DbUpdateException ex)
             {
@@ -417,7 +413,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             if (!request.IsValid())
             {
                 NotifyValidationErrors(request);
-                return await Task.FromResult(false);
+                return false;
             }
 
             var updateQtyDto = new Core.Domain.ViewModels.ValdaRiaTone.UpdateTotalQtyTaskDto();
@@ -437,7 +433,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             {
                 return true;
             }
-            return await Task.FromResult(false);
+            return false;
 
         }
 
@@ -448,7 +444,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             {
                 NotifyValidationErrors(request);
                 Console.WriteLine("[CORE] Validation failed !request.IsValid ");
-                return await Task.FromResult(false);
+                return false;
             }
 
             var updateStatusDto = new Core.Domain.ViewModels.ValdaRiaTone.UpdateTaskByAccountNoDto();
@@ -469,7 +465,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                 return true;
             }
             Console.WriteLine("[CORE] Validation failed Fail ");
-            return await Task.FromResult(false);
+            return false;
         }
     }
 }

@@ -450,8 +450,7 @@ public class EbXmlCommandHandler(
     private async Task<bool> ResignIfNeedAsync(JobTaskDetail taskDetail)
     {
         logger.LogInformation($"[ResignIfNeedAsync] EtaxNo: {taskDetail.EtaxNo}, DocumentNo: {taskDetail.DocumentNo}");
-        var isNeedReSign = await certificateService.IsNeedReSignAsync(taskDetail.CompanyCode, taskDetail.DateCreated);
-        if (isNeedReSign)
+        if (await certificateService.IsNeedReSignAsync(taskDetail.CompanyCode, taskDetail.DateCreated))
         {
             ExceptionlessClient.Default.CreateFeatureUsage("Resign XML")
                 .AddObject(new

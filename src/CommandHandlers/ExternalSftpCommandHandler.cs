@@ -78,7 +78,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
 
             try
             {
-                var result = await retryPolicy.ExecuteAsync(async () =>
+                return await retryPolicy.ExecuteAsync(async () =>
                 {
                     sftpClient.Connect();
                     if (!sftpClient.IsConnected)
@@ -104,7 +104,6 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
                     sftpClient.Disconnect();
                     return true;
                 });
-                return result;
             }
             catch (Exception ex)
             {

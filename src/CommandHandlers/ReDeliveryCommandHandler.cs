@@ -163,10 +163,9 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             }
             else if (request.DeliveryMethod == DeliveryMethod.Sms)
             {
-                var jobTaskDetailList = jobTaskDetails;
                 // SMS sends one command per RefDocumentNo group, using the group's first detail.
                 // Other details in the same group get no separate message.
-                foreach (var group in jobTaskDetailList.GroupBy(it => it.RefDocumentNo))
+                foreach (var group in jobTaskDetails.GroupBy(it => it.RefDocumentNo))
                 {
                     var jtd = group.First();
                     await Bus.SendCommand(new ProcessTaskScheduleSmsDeliveryCommand(jtd.EtaxNo, jtd.DocumentNo,

@@ -192,8 +192,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             var cycle = ZonedDateTimeHelper.Now.Date;
             // The cycle task is created first and then read back. A false result from creation
             // stops the request before any lookup.
-            var createTask = await eDocService.CreateTaskByCustomerProductCycle(jobTask.CompanyCode, jobTask.ProductCode, jobTask.TemplateNo, cycle, deliveryType);
-            if (!createTask)
+            if (!await eDocService.CreateTaskByCustomerProductCycle(jobTask.CompanyCode, jobTask.ProductCode, jobTask.TemplateNo, cycle, deliveryType))
             {
                 await Bus.RaiseEvent(new StoredEvent(Constants.EventMessageTypeSms, EventTypes.Error, "eDocTask create fail", eTaxNo));
                 return result;
@@ -336,8 +335,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
 
                 // A report row is written even for a badly formatted number, with the reject
                 // reason. If the row can't be stored, that number is skipped.
-                var insertReport = await Bus.SendCommand(new AddSmsDeliveryReportCommand(eTaxNo, jobTaskDetail.DocumentNo, telNo, isValidTelno, rejectReason, jobOrderNo, resendRequestId));
-                if (!insertReport)
+                if (!await Bus.SendCommand(new AddSmsDeliveryReportCommand(eTaxNo, jobTaskDetail.DocumentNo, telNo, isValidTelno, rejectReason, jobOrderNo, resendRequestId)))
                 {
                     continue;
                 }

@@ -8,7 +8,7 @@ namespace valdaRia.Delivery.Domain.IntegrationEvents;
 /// </summary>
 public class ProcessTaskPrintDeliveryIntegrationEvent : IntegrationEvent
 {
-    public ProcessTaskPrintDeliveryIntegrationEvent(string eTaxNo, string documentNo, string? printNo = null, DateTime? dateCycle = default)
+    public ProcessTaskPrintDeliveryIntegrationEvent(string eTaxNo, string documentNo, string? printNo = null, DateTime? dateCycle = null)
     {
         ETaxNo = eTaxNo;
         DocumentNo = documentNo;

@@ -68,7 +68,7 @@ public interface IETaxGoToneService
     /// <summary>
     /// Returns a list of result rows from a single insert.
     /// </summary>
-    Task<List<ViewModels.DocOne_InsertFile_valdaRiaResult>> InsertDocOneFile(DocOneFile docOneFile);
+    Task<List<DocOne_InsertFile_valdaRiaResult>> InsertDocOneFile(DocOneFile docOneFile);
 
 	Task<List<DocOneFile>> DocFileFilter(SearchDocFileDto searchDocFileDto);
 

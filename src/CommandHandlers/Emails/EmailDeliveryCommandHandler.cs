@@ -341,7 +341,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
             if (added)
             {
                 var customFileName = $"{StringFormatHelper.FormatFileName((product.PdfNameFormat ?? company.PdfNameFormat ?? "{{Name}}"), jobTaskDetail)}.pdf";
-                var pdfpath = $"{Path.Combine(root, "PDF", customFileName)}";
+                var pdfpath = Path.Combine(root, "PDF", customFileName);
 
                 await eventBus.PublishAsync(new CopyFileForEDocIntegrationEvent(jobOrderNo,
                     eDocTaskDetail.AccountNo,
@@ -369,9 +369,8 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
                     continue;
                 }
 
-                var isEmailAdded = await Bus.SendCommand(new AddEmailDeliveryReportCommand(eTaxNo, jobTaskDetail.DocumentNo, email, true, jobOrderNo: jobOrderNo));
                 // True if at least one address was recorded.
-                isSuccess |= isEmailAdded;
+                isSuccess |= await Bus.SendCommand(new AddEmailDeliveryReportCommand(eTaxNo, jobTaskDetail.DocumentNo, email, true, jobOrderNo: jobOrderNo));
             }
 
             return isSuccess;
@@ -416,7 +415,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
                 {
                     var customFileName = $"{StringFormatHelper.FormatFileName(pdfNameFormat, taskDetail)}.pdf";
                     // A stored Pdfpath takes priority over the built path.
-                    var pdfpath = taskDetail.Pdfpath ?? $"{Path.Combine(root, "PDF", customFileName)}";
+                    var pdfpath = taskDetail.Pdfpath ?? Path.Combine(root, "PDF", customFileName);
 
                     await eventBus.PublishAsync(new CopyFileForEDocIntegrationEvent(jobOrderNo,
                         eDocTaskDetail.AccountNo,
