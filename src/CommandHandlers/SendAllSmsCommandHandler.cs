@@ -36,8 +36,6 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             {
                 return eventBus.PublishAsync(new ProcessTaskScheduleSmsDeliveryIntegrationEvent(job.EtaxNo,job.DocumentNo));
             }));
-            // Enumerates jobs again after publishing, so a lazily evaluated sequence would be
-            // queried twice.
             return jobs.Any();
         }
     }

@@ -261,7 +261,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
 
         private async Task<bool> SendSmsProcessing(string eTaxNo, string jobOrderNo, JobTaskDetail jobTaskDetail, Product product, Company company, string smsTemplateContent, string senderName, string overrideTelNo = null, int? resendRequestId = null, string newPassword = null)
         {
-            // The name format falls back from product to company to "{{Name}}". Line 240 also
+            // The name format falls back from product to company to "{{Name}}". The check below also
             // catches an empty string from either level.
             var pdfNameFormat = product.PdfNameFormat ?? company.PdfNameFormat ?? "{{Name}}";
             // The product subdomain wins over the company one. It goes into both the document URL
@@ -318,7 +318,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             await Bus.SendCommand(new AddEDocTaskDetailCommand(jobOrderNo, product.SmstemplateId.Value, DeliveryType.Sms, new() { eDocTaskDetailViewModel }));
 
             // The number field may hold several comma-separated numbers. For example, "0812,0812,"
-            // becomes "0812" plus an empty entry, and line 286 skips the empty one.
+            // becomes "0812" plus an empty entry, and the loop below skips the empty one.
             var telNos = (overrideTelNo ?? jobTaskDetail.SmstelNo)
                                                     ?.ToLower()
                                                     .Split(",")
@@ -508,7 +508,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
         private async Task<string> GetShortenKey(DateTime dateCreated, string subDomain, int docId, string companyCode, string hashKey)
         {
             // With no doc id or no hash key, no link can be built. Returning null leaves the link
-            // placeholders untouched (see line 428).
+            // placeholders untouched (see PasteValuesToTemplate).
             if (docId == 0 || string.IsNullOrEmpty(hashKey))
             {
                 return null;
@@ -526,7 +526,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers
             var shortenUrl = await shortenUrlService.GenerateShortenUrl(doconeUrl, alias);
 
             // If the shortener returns nothing, the raw encrypted hash is used as the key.
-            // Otherwise only the path part of the short URL is kept, so line 431 can append it to
+            // Otherwise only the path part of the short URL is kept, so PasteValuesToTemplate can append it to
             // the configured shortener endpoint.
             return string.IsNullOrEmpty(shortenUrl)
                 ? accountHash

@@ -34,8 +34,7 @@ namespace valdaRia.Delivery.Domain.Interfaces
         Task<GetFileResponse> GetFileByCustomerKey(string subDomain, string accountHash);
 
         /// <summary>
-        /// The params array lets one call pass several entries. The caller's IP address is passed
-        /// in, presumably for access logging.
+        /// The params array lets one call pass several entries.
         /// </summary>
         Task<PushStreamResult> Download(string path, string[] names, ISystemUser systemUser, string ipAddress, params FileManagerDirectoryContent[] datas);
         /// <summary>

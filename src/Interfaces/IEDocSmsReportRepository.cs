@@ -12,7 +12,7 @@ namespace valdaRia.Delivery.Domain.Interfaces;
 public interface IEDocSmsReportRepository : IRepository<EDocSmsreport>, IDisposable
 {
     /// <summary>
-    /// Returns the reports that are not yet complete, presumably for status polling.
+    /// Returns the reports that are not yet complete.
     /// </summary>
     Task<List<EDocSmsreport>> GetReportIncomplete();
 }

@@ -17,7 +17,7 @@ using Xunit;
 namespace valdaRia.Delivery.Tests;
 
 /// <summary>
-/// Jobs 23-25: LINE message, user update, webhook notification.
+/// LINE message, user update, webhook notification.
 /// </summary>
 public class LineUserWebhookJobTests
 {

@@ -17,7 +17,7 @@ using ZonedDateTime;
 namespace valdaRia.Delivery.Tests;
 
 /// <summary>
-/// Jobs 12-15: print delivery, external SFTP upload, DocOne archive and access logs. The SFTP
+/// Print delivery, external SFTP upload, DocOne archive and access logs. The SFTP
 /// tests need the local SSH server and user that .ci/run sets up.
 /// </summary>
 public class PrintSftpDocOneJobTests : IDisposable

@@ -476,7 +476,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
                 {
                     bool hasMoreData = true;
 
-                    // [Key Memory ส่วน 1] ประกาศค่าจมไว้นอก Loop
+                    // ประกาศค่าจมไว้นอก Loop
                     DateTime jobStartTime = ZonedDateTimeHelper.Now;
 
                     _logger.LogInformation($"Attempt {retryCount} started");
@@ -507,7 +507,7 @@ namespace valdaRia.Delivery.Domain.CommandHandlers.Emails
                             }
                         }
 
-                        // [Key Optimization] Check return count
+                        // Check return count
                         // If returned fewer than batchSize, it means we reached the end of the queue.
                         // No need to run another query.
                         if (reportsToRetry.Count < batchSize)

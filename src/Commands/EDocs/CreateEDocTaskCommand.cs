@@ -29,8 +29,7 @@ namespace valdaRia.Delivery.Domain.Commands.EDocs
 
         public override bool IsValid()
         {
-            // Validation covers the constructor fields; whether the delay bounds are checked
-            // depends on the validator.
+            // Validation covers the constructor fields; the delay bounds are not checked.
             ValidationResult = new CreateEDocTaskValidation().Validate(this);
             return ValidationResult.IsValid;
         }

@@ -7,8 +7,8 @@ namespace valdaRia.Delivery.Domain.Commands.EDocs
     public class UpdateEDocTaskQtyCommand : Command
     {
         /// <summary>
-        /// IncrementalQty is added to the current quantity, so a negative value lowers it; Type is
-        /// a free string.
+        /// IncrementalQty is added to the current quantity and must be above zero; Type is a free
+        /// string.
         /// </summary>
         public UpdateEDocTaskQtyCommand(string jobOrderNo, int incrementalQty, string type)
         {

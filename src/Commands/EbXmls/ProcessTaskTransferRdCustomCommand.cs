@@ -9,8 +9,7 @@ namespace valdaRia.Delivery.Domain.Commands.EbXmls
     {
 
         /// <summary>
-        /// The date range is passed through unchecked here; ordering between start and end is left
-        /// to the validator.
+        /// The date range is passed through unchecked; nothing checks that start comes before end.
         /// </summary>
         public ProcessTaskTransferRdCustomCommand(string companyCode, DateTime dateStart, DateTime dateEnd)
         {

@@ -6,7 +6,7 @@ namespace valdaRia.Delivery.Domain.Commands.Emails
     public class ProcessTaskScheduleEmailDeliveryCommand : Command
     {
         /// <summary>
-        /// Language is passed through as given; any allowed values are enforced by the validator.
+        /// Language is passed through as given; the validator does not check it.
         /// </summary>
         public ProcessTaskScheduleEmailDeliveryCommand(string eTaxNo, string documentNo, string language)
         {

@@ -9,8 +9,7 @@ namespace valdaRia.Delivery.Domain.Commands.Emails
         public string DocumentNo { get; set; }
 
         /// <summary>
-        /// Both keys identify the document whose resend status is updated; validation decides which
-        /// may be empty.
+        /// Both keys identify the document whose resend status is updated; neither may be empty.
         /// </summary>
         public UpdateResendEmailStatusCommand(string eTaxNo, string documentNo)
         {
